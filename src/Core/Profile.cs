@@ -20,6 +20,7 @@ namespace Numerograph.Core
         public static Profile Load()
         {
             var p = new Profile();
+            Directory.CreateDirectory(Folder);      // errors.log is written there too
             if (File.Exists(FilePath))
                 foreach (string line in File.ReadAllLines(FilePath))
                 {
@@ -31,7 +32,6 @@ namespace Numerograph.Core
 
         public void Save()
         {
-            Directory.CreateDirectory(Folder);
             File.WriteAllLines(FilePath, _values.Select(kv => kv.Key + "=" + kv.Value));
         }
 
