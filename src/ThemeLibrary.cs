@@ -14,7 +14,7 @@ namespace ThemeLibrary
     public enum FrameKind
     {
         None, TripleLine, DoubleGold, ArtNouveau, Egyptian, Engraved, Seal,
-        Riveted, Meander, ArtDeco, Stitched, Celtic, Arabesque, Runic
+        Riveted, Meander, ArtDeco, Stitched, Celtic, Arabesque, Runic, Victorian, Poster
     }
 
     public enum ThemeFamily { Glass, Steel, Parchment, Stone, Terminal }
@@ -36,6 +36,12 @@ namespace ThemeLibrary
         Circuit       = 1 << 8,
         FlowerOfLife  = 1 << 9,
         Waves         = 1 << 10,
+        ArtNouveau    = 1 << 11,
+        WindowFlower  = 1 << 12,
+        GreenPhosphor = 1 << 13,
+        ForzaOrdine   = 1 << 14,
+        Fleur         = 1 << 15,
+        AmberRuled    = 1 << 16,
     }
 
     public enum IconKind
