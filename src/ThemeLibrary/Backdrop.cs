@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
@@ -19,6 +20,9 @@ namespace ThemeLibrary
             get { return (Theme)GetValue(ThemeProperty); }
             set { SetValue(ThemeProperty, value); }
         }
+
+        Theme tilesFor;
+        List<Brush> tiles;
 
         /// <summary>The width of the frame's band along the window edge; 0 without a frame.</summary>
         internal static double FrameBand(Theme t)
@@ -69,18 +73,24 @@ namespace ThemeLibrary
                 for (double x = 0.5; x < w; x += 40) dc.DrawLine(pen, new Point(x, 0), new Point(x, h));
                 for (double y = 0.5; y < h; y += 40) dc.DrawLine(pen, new Point(0, y), new Point(w, y));
             }
-            foreach (DecorKind kind in Textures.PatternKinds)
+            // the tiles are rendered once per theme, not on every resize
+            if (tilesFor != t)
             {
-                if ((decor & kind) == 0) continue;
-                Size size;
-                BitmapSource tile = Textures.Pattern(kind, Textures.PatternInk(t, kind), out size);
-                var brush = new ImageBrush(tile)
+                tilesFor = t;
+                tiles = new List<Brush>();
+                foreach (DecorKind kind in Textures.PatternKinds)
                 {
-                    TileMode = TileMode.Tile, ViewportUnits = BrushMappingMode.Absolute,
-                    Viewport = new Rect(0, 0, size.Width, size.Height)
-                };
-                dc.DrawRectangle(brush, null, all);
+                    if ((decor & kind) == 0) continue;
+                    Size size;
+                    BitmapSource tile = Textures.Pattern(kind, Textures.PatternInk(t, kind), out size);
+                    tiles.Add(new ImageBrush(tile)
+                    {
+                        TileMode = TileMode.Tile, ViewportUnits = BrushMappingMode.Absolute,
+                        Viewport = new Rect(0, 0, size.Width, size.Height)
+                    });
+                }
             }
+            foreach (Brush tile in tiles) dc.DrawRectangle(tile, null, all);
             if ((decor & DecorKind.Scanlines) != 0)
             {
                 Brush scan = new SolidColorBrush(Color.FromArgb(22, 0, 0, 0));
