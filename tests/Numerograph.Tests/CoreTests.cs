@@ -86,5 +86,18 @@ namespace Numerograph.Tests
             Assert.Equal("A.", b.Entry("Pairs", "Challenge 0").Text);
             Assert.Equal(3, b.In("Peaks").Count);
         }
+
+        [Fact]
+        public void TheLibraryHasElevenTreatises()
+        {
+            for (int i = 1; i <= 11; i++)
+            {
+                Book b = Book.Get(i);
+                Assert.False(string.IsNullOrEmpty(b.Title), "book " + i);
+                Assert.False(string.IsNullOrEmpty(b.Subtitle), "book " + i);
+                Assert.Contains(b.Blocks, x => x.Kind == BlockKind.Para || x.Kind == BlockKind.Lead);
+            }
+            Assert.StartsWith("Personal year 1 — ", Book.Get(4).Entry("Nine Personal Years", "Personal year 1").Key);
+        }
     }
 }
