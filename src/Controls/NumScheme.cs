@@ -97,9 +97,9 @@ namespace Numerograph.Controls
             }
 
             // Legend of the kinds of letters.
-            GemText(c, 30, 692, "● three mothers", 13, Rose, -1, bold: false);
-            GemText(c, 152, 692, "● seven doubles", 13, Gold, -1, bold: false);
-            GemText(c, 286, 692, "● twelve simples", 13, Ink, -1, bold: false);
+            GemText(c, 30, 692, "● three mothers", 13, Rose, -1);
+            GemText(c, 152, 692, "● seven doubles", 13, Gold, -1);
+            GemText(c, 286, 692, "● twelve simples", 13, Ink, -1);
             GemText(c, 672, 692, "each pair of letters is one gate", 13, Dim, 1);
 
             if (bothWays)
@@ -293,7 +293,7 @@ namespace Numerograph.Controls
                     GemRect(c, cellLeft, 60, 50, 62, GemA(34, Ink), GemA(176, Ink), 0.9);
                     GemText(c, cellMid, 100, ch.ToString(), 30, Ink, face: GemHebrew);
                     GemText(c, cellMid, 143, v.ToString(), 16, Rose);
-                    GemText(c, cellMid, 167, GemSigns[GemIndex(GemAlefbet[GemIndex(ch)])], 15, GemKindColor(ch) == Rose ? Rose : Gold, bold: false, face: GemSymbol);
+                    GemText(c, cellMid, 167, GemSigns[GemIndex(GemAlefbet[GemIndex(ch)])], 15, GemKindColor(ch) == Rose ? Rose : Gold, face: GemSymbol);
                     char mc = GemAlefbet[21 - GemIndex(ch)]; int mv = GemValues[21 - GemIndex(ch)];
                     GemText(c, cellMid, 304, mc.ToString(), 24, Ink, face: GemHebrew);
                     GemText(c, cellMid, 327, mv.ToString(), 13.5, Dim);
@@ -313,7 +313,7 @@ namespace Numerograph.Controls
             GemText(c, mid, 241, applied, 19, Rose);
             GemText(c, mid, 263, extra, 12.5, Dim);
 
-            GemText(c, mid - tower / 2 - 12, 300, "atbash", 13, Rose, 1, bold: false);
+            GemText(c, mid - tower / 2 - 12, 300, "atbash", 13, Rose, 1);
             var tgt = new List<string>();
             for (int i = 0; i < final.Count; i++) { if (i > 0) tgt.Add("·"); tgt.Add(final[i]); tgt.Add(far[i].ToString()); }
             if (final.Count > 1) { tgt.Add("·"); tgt.Add("together " + far.Sum()); }
@@ -339,7 +339,7 @@ namespace Numerograph.Controls
             {
                 if (string.IsNullOrEmpty(text)) continue;
                 bool hebrew = text.Any(ch => ch >= 0x0590 && ch <= 0x05FF);
-                var t = GemText(c, 0, y, text, size, col, -1, bold: false, face: hebrew ? GemHebrew : GemSerif);
+                var t = GemText(c, 0, y, text, size, col, -1, face: hebrew ? GemHebrew : GemSerif);
                 t.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
                 if (made.Count > 0) w += gap;
                 w += t.DesiredSize.Width;

@@ -12,6 +12,22 @@ namespace Numerograph.Controls
 {
     public static partial class Schemes
     {
+        /// <summary>A section of the name: its words as cells (letter, value, vowel), the sum of each word
+        /// and two lines of sums.</summary>
+        public sealed class KrmNameSection
+        {
+            public string Label, Line1, Line2;
+            public List<List<Tuple<char, int, bool>>> Words = new List<List<Tuple<char, int, bool>>>();
+            public List<int> Sums = new List<int>();
+        }
+
+        /// <summary>A row of the force matrix: how many letters give each digit 1-9, and how often the date has it.</summary>
+        public sealed class KrmForceRow
+        {
+            public string Label1, Label2;
+            public int[] Force, DateHas;
+        }
+
         /// <summary>Karmic Revelations: the name's letters on paper squares (vowels dark, consonants
         /// light) with a bracket and the sum under each word — karmic sums in red with a glow;
         /// two marked lines under each section; the whole thing sits in a frame with a gold title.</summary>
@@ -397,6 +413,12 @@ namespace Numerograph.Controls
         }
 
         // ---------- Drawing helpers ----------
+
+        internal static FontFamily PcSerif => new FontFamily(PynFont);
+
+        internal static FontFamily PcSym => new FontFamily(PynSymFont);
+
+        internal static FontFamily PcHan => new FontFamily("SimSun, Microsoft YaHei, " + PynFont);
 
         internal static Brush PcDeep { get { return A(22, Ink); } }
 

@@ -286,6 +286,10 @@ namespace Numerograph.Controls
         }
         internal static Color GemA(byte a, Color c) { return Color.FromArgb(a, c.R, c.G, c.B); }
 
+        internal static FontFamily GemSerif => PcSerif;
+        internal static FontFamily GemSymbol => PcSym;
+        internal static FontFamily GemHebrew => new FontFamily("David, Times New Roman");
+
         /// <summary>Лист размером w×h; рисовать в ink, его начало сдвинуто на (x0, y0)</summary>
         internal static Canvas GemSheet(double x0, double y0, double w, double h, out Canvas ink)
         {
@@ -299,10 +303,10 @@ namespace Numerograph.Controls
         /// <summary>
         /// Подпись по базовой линии y. anchor: 0 — по центру x, больше нуля — правым краем к x, меньше — левым
         /// </summary>
-        internal static TextBlock GemText(Canvas c, double x, double y, string s, double size, Color col, int anchor = 0, FontFamily ff = null, bool italic = false)
+        internal static TextBlock GemText(Canvas c, double x, double y, string s, double size, Color col, int anchor = 0, FontFamily face = null, bool italic = false)
         {
             if (string.IsNullOrEmpty(s)) return null;
-            ff = ff ?? GemSerif;
+            var ff = face ?? GemSerif;
             var style = italic ? FontStyles.Italic : FontStyles.Normal;
             var tb = new TextBlock { Text = s, FontFamily = ff, FontSize = size, FontStyle = style, Foreground = GemBrush(col), IsHitTestVisible = false };
             tb.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));

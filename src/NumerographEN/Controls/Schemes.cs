@@ -502,5 +502,106 @@ namespace Numerograph.Controls
             PynText(root, 380, 470, person, 11.5, Gold, 'm', true);
             return root;
         }
+
+        // ---------- Drawing helpers: sheets drawn with a baseline and an anchor 's', 'm' or 'e' ----------
+
+        static int PynAnchor(char a) => a == 's' ? 0 : a == 'e' ? 2 : 1;
+
+        internal static Brush PynPaper => B(GemPaper);
+        internal static Brush PynHot => B(GemHot);
+        internal static Brush PynDeep => PcDeep;
+        internal static Color PynInkLine => LeafLineInk;
+
+        /// <summary>A word with its first letter capital, the rest small.</summary>
+        public static string PynCap(string w) => string.IsNullOrEmpty(w) ? w : char.ToUpperInvariant(w[0]) + w.Substring(1).ToLowerInvariant();
+
+        /// <summary>A text on a baseline; hot — semibold; ls above zero spaces the letters.</summary>
+        internal static TextBlock PynText(Canvas c, double x, double y, string s, double size, Color col, char anchor = 'm',
+            bool italic = false, bool hot = false, double ls = 0, string face = PynFont) =>
+            PcText(c, x, y, ls > 0 ? PcSpaced(s, false) : s, size, col, PynAnchor(anchor), italic, new FontFamily(face), hot);
+
+        /// <summary>Coloured pieces of text side by side on one baseline.</summary>
+        internal static TextBlock PynRich(Canvas c, double x, double y, Tuple<string, Color>[] runs, double size, char anchor = 'm',
+            bool italic = false, bool hot = false)
+        {
+            var tb = PcBlock(size, italic, new FontFamily(PynFont), hot);
+            foreach (var r in runs) tb.Inlines.Add(new System.Windows.Documents.Run(r.Item1) { Foreground = B(r.Item2) });
+            PcPlace(c, tb, x, y, PynAnchor(anchor));
+            return tb;
+        }
+
+        /// <summary>A line of text whose numbers found in <paramref name="marked"/> stand out in <paramref name="mark"/>.</summary>
+        internal static TextBlock PynMarked(Canvas c, double x, double y, string s, double size, Color ink, Color mark, int[] marked, char anchor = 'm') =>
+            PynRich(c, x, y, System.Text.RegularExpressions.Regex.Split(s ?? "", @"(\d+)")
+                .Select(t => PcR(t, t.Length > 0 && char.IsDigit(t[0]) && marked.Contains(int.Parse(t)) ? mark : ink)).ToArray(), size, anchor);
+
+        internal static double PynWidth(string s, double size)
+        {
+            var tb = PcBlock(size, false, new FontFamily(PynFont), false);
+            tb.Text = s ?? "";
+            tb.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+            return tb.DesiredSize.Width;
+        }
+
+        internal static Rectangle PynRect(Canvas c, double x, double y, double w, double h, Brush fill, Color? stroke,
+            double thick = 1, DoubleCollection dash = null)
+        {
+            var r = PcRect(c, x, y, w, h, fill, stroke ?? Colors.Transparent, stroke == null ? 0 : thick);
+            if (dash != null) r.StrokeDashArray = dash;
+            return r;
+        }
+
+        internal static Ellipse PynCircle(Canvas c, double cx, double cy, double r, Brush fill, Color? stroke = null,
+            double thick = 1, DoubleCollection dash = null) =>
+            PcCircle(c, cx, cy, r, fill, stroke ?? Colors.Transparent, stroke == null ? 0 : thick, dash);
+
+        internal static Line PynLine(Canvas c, double x1, double y1, double x2, double y2, Color col, double thick,
+            DoubleCollection dash = null) => PcLine(c, x1, y1, x2, y2, col, thick, dash);
+
+        /// <summary>A dash of <paramref name="on"/> and a gap of <paramref name="off"/> pixels for a stroke of the given thickness.</summary>
+        internal static DoubleCollection PynDash(double thick, double on, double off) => PcDash(on / thick, off / thick);
+
+        internal static void PynGlow(UIElement e, Color c, double blur, double op) { e.Effect = PcGlow(c, blur, op); }
+
+        internal static Shape PynPoly(Canvas c, Point[] pts, Brush fill, Color? stroke = null, double thick = 1, bool close = true)
+        {
+            Shape p = close ? new Polygon { Points = new PointCollection(pts) } : (Shape)new Polyline { Points = new PointCollection(pts) };
+            p.Fill = fill;
+            p.Stroke = stroke == null ? null : B(stroke.Value);
+            p.StrokeThickness = thick;
+            p.StrokeLineJoin = PenLineJoin.Round;
+            c.Children.Add(p);
+            return p;
+        }
+
+        internal static Path PynPath(Canvas c, Geometry g, Brush fill, Color? stroke, double thick)
+        {
+            var p = new Path { Data = g, Fill = fill, Stroke = stroke == null ? null : B(stroke.Value), StrokeThickness = thick };
+            c.Children.Add(p);
+            return p;
+        }
+
+        /// <summary>A line from (x1, y1) with an arrowhead at (x2, y2).</summary>
+        internal static Path PynArrow(Canvas c, double x1, double y1, double x2, double y2, Color col, double thick = 1)
+        {
+            var u = new Vector(x2 - x1, y2 - y1);
+            u.Normalize();
+            var n = new Vector(-u.Y, u.X) * (2 + 1.5 * thick);
+            Point tip = new Point(x2, y2), b = tip - u * (4 + 3 * thick), l = b + n, r = b - n;
+            return PcPath(c, "M" + PcF(x1) + "," + PcF(y1) + " L" + PcF(b.X) + "," + PcF(b.Y) + " M" + PcF(x2) + "," + PcF(y2) +
+                " L" + PcF(l.X) + "," + PcF(l.Y) + " L" + PcF(r.X) + "," + PcF(r.Y) + " Z", B(col), col, thick);
+        }
+
+        /// <summary>A layer added to <paramref name="root"/> for what lies under the given discs (centre, radius):
+        /// it shows nowhere inside them.</summary>
+        internal static Canvas PynUnder(Canvas root, IEnumerable<Tuple<Point, double>> discs)
+        {
+            Geometry clip = new RectangleGeometry(new Rect(0, 0, root.Width, root.Height));
+            foreach (var d in discs)
+                clip = Geometry.Combine(clip, new EllipseGeometry(d.Item1, d.Item2, d.Item2), GeometryCombineMode.Exclude, null);
+            var layer = new Canvas { Width = root.Width, Height = root.Height, Clip = clip, IsHitTestVisible = false };
+            root.Children.Add(layer);
+            return layer;
+        }
     }
 }

@@ -10,6 +10,14 @@ namespace Numerograph.Controls
 {
     public static partial class Schemes
     {
+        /// <summary>One word of a name: its letters, their values, their sum and its title.</summary>
+        public sealed class ChdWord
+        {
+            public string Text, Title;
+            public int[] Values;
+            public int Sum;
+        }
+
         public static FrameworkElement ChdExample(string title, IList<ChdWord> words,
             string sumLine, string sumNote, string sumPlanet,
             string leftHead, string leftLine,
