@@ -11,6 +11,15 @@ namespace Numerograph.Controls
 {
     public static partial class Schemes
     {
+        // The standard value of each letter of the alefbet, as Gematria counts it, and its sign: the
+        // element of a mother, the planet of a double (as GemThreeKinds pairs them), the zodiac sign of a simple.
+        static int[] GemValues => Systems.Gematria.Std;
+        static readonly string[] GemSigns =
+        {
+            "🜁", "♄", "♃", "♂", "♈", "♉", "♊", "♋", "♌", "♍", "☉",
+            "♎", "🜄", "♏", "♐", "♑", "♀", "♒", "♓", "☿", "🜂", "☽"
+        };
+
         static int GemIndex(char c) => GemAlefbet.IndexOf(GemPlain(c));
 
         static int GemValue(char c)

@@ -90,6 +90,15 @@ namespace Numerograph.Controls
         }
 
         // --- 9. The nine-year cycle ---------------------------------------
+
+        // Each personal year 1-9: the work of the field in that year and the year's essence.
+        static readonly string[] CyField = { "", "sowing", "rooting", "sprouting", "weeding", "flowering", "fruiting", "ripening", "harvest", "clearing" };
+        static readonly string[] CyEssence = { "", "beginning", "patience", "expression", "work", "change", "family", "reflection", "power", "completion" };
+
+        // The months from 1, as PersonalCycles names them, and their first three letters.
+        static string[] CyMonName => Systems.PersonalCycles.Months;
+        static string[] CyMonShort => CyMonName.Select(m => m.Substring(0, Math.Min(3, m.Length))).ToArray();
+
         public static FrameworkElement CyNineCircle(int py, int pathR, int age)
         {
             var c = New(600, 634);

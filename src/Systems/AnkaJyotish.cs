@@ -14,7 +14,7 @@ namespace Numerograph.Systems
     /// </summary>
     public sealed class AnkaJyotish : NumSystem
     {
-        static readonly string[] Graha = { "", "Sun", "Moon", "Jupiter", "Rahu", "Mercury", "Venus", "Ketu", "Saturn", "Mars" };
+        internal static readonly string[] Graha = { "", "Sun", "Moon", "Jupiter", "Rahu", "Mercury", "Venus", "Ketu", "Saturn", "Mars" };
         static readonly string[] GrahaThe = { "", "the Sun", "the Moon", "Jupiter", "Rahu", "Mercury", "Venus", "Ketu", "Saturn", "Mars" };
         static readonly string[] Week = Words.Weekdays;   // Sunday first, as the day-digit order implies
         // weekday number: 1 Sunday, 2 Monday, 3 Thursday, 5 Wednesday, 6 Friday, 8 Saturday, 9 Tuesday
@@ -55,7 +55,7 @@ namespace Numerograph.Systems
         public override string Icon { get { return "\uE734"; } }
         public override Field[] Fields { get { return new[] { Field.Name, Field.Date }; } }
 
-        static readonly string[] Sym = { "", "☉", "☽", "♃", "☊", "☿", "♀", "☋", "♄", "♂" };
+        internal static readonly string[] Sym = { "", "☉", "☽", "♃", "☊", "☿", "♀", "☋", "♄", "♂" };
 
         static string Look(int from, int to)
         {

@@ -25,7 +25,7 @@ namespace Numerograph.Systems
             "♆ Neptune", "♄ Saturn", "♂ Mars"
         };
 
-        private static readonly string[] PlanetShort =
+        internal static readonly string[] PlanetShort =
         {
             "", "☉", "☽", "♃", "♅", "☿", "♀", "♆", "♄", "♂"
         };

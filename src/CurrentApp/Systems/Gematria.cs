@@ -13,7 +13,7 @@ namespace Numerograph.Systems
         private const string Alefbet = "\u05D0\u05D1\u05D2\u05D3\u05D4\u05D5\u05D6\u05D7\u05D8\u05D9\u05DB\u05DC\u05DE\u05E0\u05E1\u05E2\u05E4\u05E6\u05E7\u05E8\u05E9\u05EA";
         private const string PlainVowels = "AEIOU";
         private static readonly Field Hebrew = new Field("gematria.he", "Hebrew spelling", "\u05E0\u05D9\u05E7\u05D5\u05DC\u05D4 \u05D8\u05E1\u05DC\u05D4", "empty \u2014 built from the English name by sound") { Width = 280 };
-        private static readonly int[] Std = { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 20, 30, 40, 50, 60, 70, 80, 90, 100, 200, 300, 400 };
+        internal static readonly int[] Std = { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 20, 30, 40, 50, 60, 70, 80, 90, 100, 200, 300, 400 };
         private static readonly Dictionary<char, char> Finals = new Dictionary<char, char> { { '\u05DA', '\u05DB' }, { '\u05DD', '\u05DE' }, { '\u05DF', '\u05E0' }, { '\u05E3', '\u05E4' }, { '\u05E5', '\u05E6' } };
         private static readonly Dictionary<char, char> ToFinal = new Dictionary<char, char> { { '\u05DB', '\u05DA' }, { '\u05DE', '\u05DD' }, { '\u05E0', '\u05DF' }, { '\u05E4', '\u05E3' }, { '\u05E6', '\u05E5' } };
         private static readonly Dictionary<char, string> Milui = new Dictionary<char, string>

@@ -126,7 +126,32 @@ namespace Numerograph.Controls
             return c;
         }
 
+        // The karmic debts, as Karma hunts them.
+        static int[] KrmDebts => Systems.Karma.Debts;
+
         // ---------- The Lo Shu square ----------
+
+        // The square and its arrows as LoShu lays them out.
+        static int[] LsLayout => Systems.LoShu.Layout;
+        static int[][] LsArrowCells => Systems.LoShu.Arrows;
+        static readonly string[] LsArrowWord = { "intellect", "feeling", "practice", "thought", "will", "action", "golden arrow", "silver arrow" };
+
+        // The cells 1-9 of the Later Heaven square: the trigram's name and sign, its side, element and area of life.
+        static readonly string[] LsHan = { "", "坎", "坤", "震", "巽", "中", "乾", "兑", "艮", "离" };
+        static readonly string[] LsTri = { "", "☵", "☷", "☳", "☴", "", "☰", "☱", "☶", "☲" };
+        static readonly string[] LsSide = { "", "north", "south-west", "east", "south-east", "centre", "north-west", "west", "north-east", "south" };
+        static readonly string[] LsElem = { "", "Water", "Earth", "Wood", "Wood", "Earth", "Metal", "Metal", "Earth", "Fire" };
+        static readonly string[] LsArea = { "", "career", "love and marriage", "family", "wealth", "health", "helpers and travel",
+            "children and creativity", "knowledge", "fame" };
+
+        // A Kua number is the cell of its trigram: its sign, element and side are the cell's.
+        static readonly string[] LsGuaName = { "", "Kan", "Kun", "Zhen", "Xun", "", "Qian", "Dui", "Gen", "Li" };
+        static string[] LsGuaTri => LsTri;
+        static string[] LsGuaElem => LsElem;
+        static string[] LsGuaSide => LsSide;
+
+        // The eight stars of the directions, in the order of LoShu.DirName: four good, four bad.
+        static readonly string[] LsDirMeaning = { "success", "health", "relationships", "stability", "mishaps", "five ghosts", "six killings", "total loss" };
 
         /// <summary>Number of filled cells of arrow <paramref name="i"/>.</summary>
         static int LsFilled(int[] cnt, int i) => LsArrowCells[i].Count(k => cnt[k] > 0);

@@ -15,7 +15,7 @@ namespace Numerograph.Systems
 
         public override Field[] Fields => new[] { Field.Name, Field.Date };
 
-        private static readonly int[] Debts = { 13, 14, 16, 19 };
+        internal static readonly int[] Debts = { 13, 14, 16, 19 };
 
         private static void Hunt(int n, List<int> found, HashSet<int> seen)
         {

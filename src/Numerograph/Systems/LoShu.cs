@@ -15,10 +15,10 @@ namespace Numerograph.Systems
         public override Field[] Fields => new[] { Field.Date, Field.Sex };
 
         // The order of the nine digits on the square whose every line gives fifteen.
-        private static readonly int[] Layout = { 4, 9, 2, 3, 5, 7, 8, 1, 6 };
+        internal static readonly int[] Layout = { 4, 9, 2, 3, 5, 7, 8, 1, 6 };
 
         // The eight arrows, in the masters' order, with the numbers on the chart.
-        private static readonly int[][] Arrows =
+        internal static readonly int[][] Arrows =
         {
             new[] { 4, 9, 2 }, new[] { 3, 5, 7 }, new[] { 8, 1, 6 },   // lines
             new[] { 4, 3, 8 }, new[] { 9, 5, 1 }, new[] { 2, 7, 6 },   // columns

@@ -503,6 +503,44 @@ namespace Numerograph.Controls
             return root;
         }
 
+        // ---------- Tables ----------
+
+        // The grahas of the numbers as AnkaJyotish names and signs them, with their Sanskrit names.
+        static string[] AnkaGraha => Systems.AnkaJyotish.Graha;
+        static string[] AnkaSym => Systems.AnkaJyotish.Sym;
+        static readonly string[] AnkaSanskrit = { "", "Surya", "Chandra", "Guru", "Rahu", "Budha", "Shukra", "Ketu", "Shani", "Mangala" };
+
+        // The mutual friendships and the mutual enmities of AnkaJyotish.Friends and AnkaJyotish.Enemies.
+        static readonly int[,] AnkaFriendPairs = { { 1, 2 }, { 1, 3 }, { 1, 9 }, { 3, 7 }, { 3, 9 }, { 4, 5 }, { 4, 6 }, { 4, 8 }, { 5, 6 }, { 6, 7 }, { 6, 8 }, { 7, 9 } };
+        static readonly int[,] AnkaEnemyPairs = { { 1, 4 }, { 1, 6 }, { 1, 7 }, { 1, 8 }, { 2, 4 }, { 2, 7 }, { 4, 9 } };
+
+        // The wheel: the nodes 1-9 clockwise from the top on radius 191 about (350, 350), between the
+        // guide circles 150 and 232; the labels of each node outside it, on radius 263.
+        static double[] AnkaX => AnkaAt(191, true);
+        static double[] AnkaY => AnkaAt(191, false);
+        static double[] AnkaLX => AnkaAt(263, true);
+        static double[] AnkaLY => AnkaAt(263, false, -10);
+        static double[] AnkaAt(double r, bool x, double dy = 0) =>
+            Enumerable.Range(0, 10).Select(k => OnCircle(350, 350, r, k - 1, 9)).Select(p => x ? p.X : p.Y + dy).ToArray();
+
+        // The planets of the Chaldean numbers: Chaldean.PlanetShort signs them.
+        static string[] ChdGlyph => Systems.Chaldean.PlanetShort;
+        static readonly string[] ChdPlanet = { "", "Sun", "Moon", "Jupiter", "Uranus", "Mercury", "Venus", "Neptune", "Saturn", "Mars" };
+
+        // Cheiro's names of the compound numbers 10-52; "|" breaks a name in a cell of the ladder.
+        static readonly string[] ChdCompName =
+        {
+            "Wheel of|Fortune", "The Lion|Muzzled", "The|Sacrifice", "Regeneration", "Movement", "The|Magician",
+            "Shattered|Citadel", "Star of|the Magi", "The Rayed|Moon", "Prince of|Heaven", "The|Awakening",
+            "Crown of|the Magi", "Blinded|by Folly", "Royal Star|of the Lion", "Love and|Fortune",
+            "Strength by|Experience", "Ruin by|Partners", "The|Sceptre", "Gain and|Loss", "Trials and|Treachery",
+            "Thoughtful|Deduction", "The|Hermit", "Combination", "Love and|Fortune", "Strength by|Experience",
+            "Ruin by|Partners", "The|Sceptre", "Good|Friendship", "Trials and|Treachery", "Thoughtful|Deduction",
+            "The|Hermit", "Combination", "Love and|Fortune", "Revolution", "Ruin by|Partners", "The|Sceptre",
+            "Good|Friendship", "Trials and|Treachery", "Thoughtful|Deduction", "The|Hermit", "Combination",
+            "The|Warrior", "Revolution"
+        };
+
         // ---------- Drawing helpers: sheets drawn with a baseline and an anchor 's', 'm' or 'e' ----------
 
         static int PynAnchor(char a) => a == 's' ? 0 : a == 'e' ? 2 : 1;

@@ -135,6 +135,24 @@ namespace Numerograph.Controls
             PynRect(g, -5, 60, 10, 16, A(192, Ink), null);
         }
 
+        // The ten digits: their characters, the words they sound like (the homophones) and their kind:
+        // 1 lucky, -1 unlucky, 0 double-edged.
+        static readonly string[] CnNumHan = { "零", "一", "二", "三", "四", "五", "六", "七", "八", "九" };
+        static readonly string[] CnSound = { "你", "要", "爱", "生", "死", "我", "路", "气", "发", "久" };
+        static readonly string[] CnSoundEn = { "you", "want", "love", "life", "death", "I · none", "road", "breath · anger", "prosper", "lasting" };
+        static readonly int[] CnDigitKind = { 0, 0, 1, 1, -1, 0, 1, 0, 1, 1 };
+
+        // The eighty-one stroke numbers: auspicious (吉) and mixed (半吉); the rest are inauspicious (凶).
+        static readonly int[] CnGood81 = { 1, 3, 5, 6, 7, 8, 11, 13, 15, 16, 17, 18, 21, 23, 24, 25, 29, 31, 32, 33, 35, 37, 39, 41, 45, 47, 48, 52, 57, 61, 63, 65, 67, 68, 81 };
+        static readonly int[] CnMixed81 = { 27, 30, 38, 40, 42, 49, 51, 53, 55, 58, 71, 73, 75, 77, 78 };
+
+        // The five elements in the order of generation, as CnWuOf numbers them by the last digit of a grid
+        // (Chinese.Wu): the digits of each and what it does to the element two steps on.
+        static readonly string[] CnWuHan = { "木", "火", "土", "金", "水" };
+        static readonly string[] CnWuEn = { "Wood", "Fire", "Earth", "Metal", "Water" };
+        static readonly string[] CnWuDigits = { "1 · 2", "3 · 4", "5 · 6", "7 · 8", "9 · 0" };
+        static readonly string[] CnWuCtrl = { "parts", "melts", "dams", "cuts", "quenches" };
+
         public static FrameworkElement CnDigitCircle(string digits, IList<Tuple<string, string>> combos)
         {
             var c = New(700, 730);
@@ -367,6 +385,8 @@ namespace Numerograph.Controls
                 + CnWuEn[CnWuOf(tian)] + ", " + CnWuEn[CnWuOf(ren)] + ", " + CnWuEn[CnWuOf(di)] + ".");
             return c;
         }
+
+        private static Color CmpDark => Color.FromArgb(85, 0, 0, 0);
 
         private static Color? CmpFill(char m)
         {
