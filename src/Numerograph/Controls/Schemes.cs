@@ -12,6 +12,22 @@ namespace Numerograph.Controls
 {
     public static partial class Schemes
     {
+        /// <summary>A section of the name: its words as cells (letter, value, vowel), the sum of each word
+        /// and two lines of sums.</summary>
+        public sealed class KrmNameSection
+        {
+            public string Label, Line1, Line2;
+            public List<List<Tuple<char, int, bool>>> Words = new List<List<Tuple<char, int, bool>>>();
+            public List<int> Sums = new List<int>();
+        }
+
+        /// <summary>A row of the force matrix: how many letters give each digit 1-9, and how often the date has it.</summary>
+        public sealed class KrmForceRow
+        {
+            public string Label1, Label2;
+            public int[] Force, DateHas;
+        }
+
         /// <summary>Karmic Revelations: the name's letters on paper squares (vowels dark, consonants
         /// light) with a bracket and the sum under each word — karmic sums in red with a glow;
         /// two marked lines under each section; the whole thing sits in a frame with a gold title.</summary>
@@ -110,7 +126,32 @@ namespace Numerograph.Controls
             return c;
         }
 
+        // The karmic debts, as Karma hunts them.
+        static int[] KrmDebts => Systems.Karma.Debts;
+
         // ---------- The Lo Shu square ----------
+
+        // The square and its arrows as LoShu lays them out.
+        static int[] LsLayout => Systems.LoShu.Layout;
+        static int[][] LsArrowCells => Systems.LoShu.Arrows;
+        static readonly string[] LsArrowWord = { "intellect", "feeling", "practice", "thought", "will", "action", "golden arrow", "silver arrow" };
+
+        // The cells 1-9 of the Later Heaven square: the trigram's name and sign, its side, element and area of life.
+        static readonly string[] LsHan = { "", "坎", "坤", "震", "巽", "中", "乾", "兑", "艮", "离" };
+        static readonly string[] LsTri = { "", "☵", "☷", "☳", "☴", "", "☰", "☱", "☶", "☲" };
+        static readonly string[] LsSide = { "", "north", "south-west", "east", "south-east", "centre", "north-west", "west", "north-east", "south" };
+        static readonly string[] LsElem = { "", "Water", "Earth", "Wood", "Wood", "Earth", "Metal", "Metal", "Earth", "Fire" };
+        static readonly string[] LsArea = { "", "career", "love and marriage", "family", "wealth", "health", "helpers and travel",
+            "children and creativity", "knowledge", "fame" };
+
+        // A Kua number is the cell of its trigram: its sign, element and side are the cell's.
+        static readonly string[] LsGuaName = { "", "Kan", "Kun", "Zhen", "Xun", "", "Qian", "Dui", "Gen", "Li" };
+        static string[] LsGuaTri => LsTri;
+        static string[] LsGuaElem => LsElem;
+        static string[] LsGuaSide => LsSide;
+
+        // The eight stars of the directions, in the order of LoShu.DirName: four good, four bad.
+        static readonly string[] LsDirMeaning = { "success", "health", "relationships", "stability", "mishaps", "five ghosts", "six killings", "total loss" };
 
         /// <summary>Number of filled cells of arrow <paramref name="i"/>.</summary>
         static int LsFilled(int[] cnt, int i) => LsArrowCells[i].Count(k => cnt[k] > 0);
@@ -397,6 +438,12 @@ namespace Numerograph.Controls
         }
 
         // ---------- Drawing helpers ----------
+
+        internal static FontFamily PcSerif => new FontFamily(PynFont);
+
+        internal static FontFamily PcSym => new FontFamily(PynSymFont);
+
+        internal static FontFamily PcHan => new FontFamily("SimSun, Microsoft YaHei, " + PynFont);
 
         internal static Brush PcDeep { get { return A(22, Ink); } }
 
