@@ -93,7 +93,7 @@ namespace Numerograph.Controls
 
         // Each personal year 1-9: the work of the field in that year and the year's essence.
         static readonly string[] CyField = { "", "sowing", "rooting", "sprouting", "weeding", "flowering", "fruiting", "ripening", "harvest", "clearing" };
-        static readonly string[] CyEssence = { "", "beginning", "patience", "expression", "work", "change", "family", "reflection", "power", "completion" };
+        static readonly string[] CyEssence = { "", "beginning", "cooperation", "expression", "foundation", "change", "responsibility", "reflection", "harvest", "completion" };
 
         // The months from 1, as PersonalCycles names them, and their first three letters.
         static string[] CyMonName => Systems.PersonalCycles.Months;

@@ -527,18 +527,18 @@ namespace Numerograph.Controls
         static string[] ChdGlyph => Systems.Chaldean.PlanetShort;
         static readonly string[] ChdPlanet = { "", "Sun", "Moon", "Jupiter", "Uranus", "Mercury", "Venus", "Neptune", "Saturn", "Mars" };
 
-        // Cheiro's names of the compound numbers 10-52; "|" breaks a name in a cell of the ladder.
+        // Cheiro's names of the compound numbers 10-52, as book 2 titles them; "|" breaks a name in a cell of the ladder.
         static readonly string[] ChdCompName =
         {
-            "Wheel of|Fortune", "The Lion|Muzzled", "The|Sacrifice", "Regeneration", "Movement", "The|Magician",
-            "Shattered|Citadel", "Star of|the Magi", "The Rayed|Moon", "Prince of|Heaven", "The|Awakening",
-            "Crown of|the Magi", "Blinded|by Folly", "Royal Star|of the Lion", "Love and|Fortune",
-            "Strength by|Experience", "Ruin by|Partners", "The|Sceptre", "Gain and|Loss", "Trials and|Treachery",
-            "Thoughtful|Deduction", "The|Hermit", "Combination", "Love and|Fortune", "Strength by|Experience",
-            "Ruin by|Partners", "The|Sceptre", "Good|Friendship", "Trials and|Treachery", "Thoughtful|Deduction",
-            "The|Hermit", "Combination", "Love and|Fortune", "Revolution", "Ruin by|Partners", "The|Sceptre",
-            "Good|Friendship", "Trials and|Treachery", "Thoughtful|Deduction", "The|Hermit", "Combination",
-            "The|Warrior", "Revolution"
+            "Wheel of|Fortune", "The Clenched|Hand", "The|Sacrifice", "Regeneration", "Movement", "The|Magician",
+            "The Shattered|Citadel", "The Star|of the Magi", "Materialism", "The Prince|of Heaven", "The|Awakening",
+            "The Crown|of the Magi", "A Good Man|Blinded", "The Royal Star|of the Lion", "Love, Money|and Creativity",
+            "Strength Through|Experience", "The Warning of|Partnerships", "The|Sceptre", "Contradictions",
+            "Uncertainties", "Thoughtful|Deduction", "The|Hermit", "Communication", "The Favour|of the Great",
+            "Strength|Through Trial", "The Ruin|of Partners", "The Rule of|Intellect", "Love and|Friendship",
+            "Treachery", "Mental|Superiority", "Isolation", "Self-Reliance", "The Patron's|Favour", "Revolution",
+            "Peril in|Combination", "Authority", "Fortunate|Unions", "Deception", "Retrospection", "Solitude",
+            "Eloquence", "The|Warrior", "Upheaval"
         };
 
         // ---------- Drawing helpers: sheets drawn with a baseline and an anchor 's', 'm' or 'e' ----------

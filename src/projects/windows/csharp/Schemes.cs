@@ -143,8 +143,8 @@ namespace Numerograph.Controls
         static readonly int[] CnDigitKind = { 0, 0, 1, 1, -1, 0, 1, 0, 1, 1 };
 
         // The eighty-one stroke numbers: auspicious (吉) and mixed (半吉); the rest are inauspicious (凶).
-        static readonly int[] CnGood81 = { 1, 3, 5, 6, 7, 8, 11, 13, 15, 16, 17, 18, 21, 23, 24, 25, 29, 31, 32, 33, 35, 37, 39, 41, 45, 47, 48, 52, 57, 61, 63, 65, 67, 68, 81 };
-        static readonly int[] CnMixed81 = { 27, 30, 38, 40, 42, 49, 51, 53, 55, 58, 71, 73, 75, 77, 78 };
+        static readonly int[] CnGood81 = { 1, 3, 5, 6, 7, 8, 11, 13, 15, 16, 18, 21, 23, 24, 25, 29, 31, 32, 33, 35, 37, 39, 41, 45, 47, 48, 52, 57, 61, 63, 65, 67, 68, 81 };
+        static readonly int[] CnMixed81 = { 17, 27, 30, 38, 42, 49, 50, 51, 53, 55, 58, 71, 73, 75, 77, 78 };
 
         // The five elements in the order of generation, as CnWuOf numbers them by the last digit of a grid
         // (Chinese.Wu): the digits of each and what it does to the element two steps on.
