@@ -255,8 +255,8 @@ namespace ThemeLibrary.WebView2Interop
      InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface ICoreWebView2NavigationCompletedEventArgs
     {
-        int get_IsSuccess();
-        int get_WebErrorStatus();
+        int IsSuccess { get; }
+        int WebErrorStatus { get; }
         ulong get_NavigationId();
     }
 
@@ -301,7 +301,7 @@ namespace ThemeLibrary.WebView2Interop
     public interface ICoreWebView2WebMessageReceivedEventArgs
     {
         [return: MarshalAs(UnmanagedType.LPWStr)] string get_Source();
-        [return: MarshalAs(UnmanagedType.LPWStr)] string get_WebMessageAsJson();
+        string WebMessageAsJson { [return: MarshalAs(UnmanagedType.LPWStr)] get; }
         [return: MarshalAs(UnmanagedType.LPWStr)] string TryGetWebMessageAsString(); // COM method, not a property
     }
 

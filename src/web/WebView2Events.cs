@@ -5,6 +5,14 @@ using System.Runtime.InteropServices.ComTypes;
 namespace ThemeLibrary.WebView2Interop
 {
     [ClassInterface(ClassInterfaceType.None)]
+    public sealed class EnvironmentCompleted : ICoreWebView2CreateCoreWebView2EnvironmentCompletedHandler
+    {
+        private readonly Action<int, ICoreWebView2Environment> done;
+        public EnvironmentCompleted(Action<int, ICoreWebView2Environment> done) { this.done = done; }
+        public void Invoke(int errorCode, ICoreWebView2Environment environment) { done(errorCode, environment); }
+    }
+
+    [ClassInterface(ClassInterfaceType.None)]
     public sealed class ControllerCompleted : ICoreWebView2CreateCoreWebView2ControllerCompletedHandler
     {
         private readonly Action<int, ICoreWebView2Controller> done;
