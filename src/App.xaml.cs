@@ -17,6 +17,8 @@ namespace Numerograph
         protected override void OnStartup(System.Windows.StartupEventArgs e)
         {
             DispatcherUnhandledException += OnError;
+            ThemeLibrary.ThemeManager.ThemeChanged += delegate { Palette(); };
+            Palette();
 
             // --window file.png [N] [1360x880] [theme=клин] — тихий снимок окна, для приёмки
             if (e.Args.Length >= 2 && e.Args[0] == "--window")
@@ -82,6 +84,16 @@ namespace Numerograph
 
             base.OnStartup(e);
             new MainWindow().Show();
+        }
+
+        /// <summary>The brushes Ink, InkDim, Gold, Emerald and Rose follow the theme, as the figures' palette does.</summary>
+        void Palette()
+        {
+            Resources["Ink"] = new System.Windows.Media.SolidColorBrush(Controls.Schemes.Ink);
+            Resources["InkDim"] = new System.Windows.Media.SolidColorBrush(Controls.Schemes.Dim);
+            Resources["Gold"] = new System.Windows.Media.SolidColorBrush(Controls.Schemes.Gold);
+            Resources["Emerald"] = new System.Windows.Media.SolidColorBrush(Controls.Schemes.Emerald);
+            Resources["Rose"] = new System.Windows.Media.SolidColorBrush(Controls.Schemes.Rose);
         }
 
         void QuietFail(Exception ex)
