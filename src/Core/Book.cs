@@ -24,16 +24,13 @@ namespace Numerograph.Core
 
         public static Book Get(int no)
         {
-            lock (Cache)
+            if (!Cache.TryGetValue(no, out Book b))
             {
-                if (!Cache.TryGetValue(no, out Book b))
-                {
-                    using (var s = typeof(Book).Assembly.GetManifestResourceStream("Numerograph.Books.Book" + no.ToString("00") + ".txt"))
-                    using (var r = new StreamReader(s))
-                        Cache[no] = b = Parse(r.ReadToEnd());
-                }
-                return b;
+                using (var s = typeof(Book).Assembly.GetManifestResourceStream("Numerograph.Books.Book" + no.ToString("00") + ".txt"))
+                using (var r = new StreamReader(s))
+                    Cache[no] = b = Parse(r.ReadToEnd());
             }
+            return b;
         }
 
         public static Book Parse(string text)
