@@ -26,7 +26,7 @@ namespace ThemeLibrary
 
         public static IReadOnlyList<Theme> All
         {
-            get { return all ?? (all = classic.Concat(More()).ToArray()); }
+            get { return all ?? (all = classic.Concat(More()).GroupBy(t => t.Group).SelectMany(g => g).ToArray()); }
         }
 
         public static Theme Find(string id)

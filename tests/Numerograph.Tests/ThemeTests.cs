@@ -38,6 +38,16 @@ namespace Numerograph.Tests
         }
 
         [Fact]
+        public void EachGroupsThemesStandTogetherInTheirFirstOrder()
+        {
+            var heads = Themes.All.Where((t, i) => i == 0 || t.Group != Themes.All[i - 1].Group).Select(t => t.Group).ToList();
+            Assert.Equal(new[] { Themes.GroupGlass, Themes.GroupSteel, Themes.GroupParchment, Themes.GroupStone, Themes.GroupGems,
+                Themes.GroupAncient, Themes.GroupMagic, Themes.GroupScreens, Themes.GroupNature, Themes.GroupMaterials }, heads);
+            Assert.Equal(new[] { "Emerald", "Indigo", "Garnet", "Cosmos", "Nebula", "Dream", "BlackGold", "Spectrum", "Aurora", "Ocean" },
+                Themes.All.Take(10).Select(t => t.Id));
+        }
+
+        [Fact]
         public void MissingFieldsComeFromTheBaseTheme()
         {
             var baseTheme = Themes.All.Last();
