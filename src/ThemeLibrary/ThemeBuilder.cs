@@ -42,6 +42,7 @@ namespace ThemeLibrary
             d["Theme.TextOnAccent"] = Solid(t.TextOnAccent);
             d["Theme.Accent"] = Solid(t.Accent);
             d["Theme.Accent2"] = Solid(t.Accent2);
+            d["Theme.Glow"] = Solid(t.Glow);
             d["Theme.Warning"] = Solid(t.Warning);
             d["Theme.Danger"] = Solid(t.Danger);
             d["Theme.AccentGradient"] = Linear(t.AccentStart, t.AccentEnd, false);

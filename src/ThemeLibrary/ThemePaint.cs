@@ -13,6 +13,7 @@ namespace ThemeLibrary
     public static class ThemePaint
     {
         public static readonly DependencyProperty AccentProperty = Register("Accent");
+        public static readonly DependencyProperty GlowProperty = Register("Glow");
         public static readonly DependencyProperty SuccessProperty = Register("Success");
         public static readonly DependencyProperty WarningProperty = Register("Warning");
         public static readonly DependencyProperty DangerProperty = Register("Danger");
@@ -32,6 +33,7 @@ namespace ThemeLibrary
         public static void Bind(FrameworkElement element)
         {
             element.SetResourceReference(AccentProperty, "Theme.Accent");
+            element.SetResourceReference(GlowProperty, "Theme.Glow");
             // The theme's success colour is what fills its success button.
             element.SetResourceReference(SuccessProperty, "Theme.SuccessButton.Background");
             element.SetResourceReference(WarningProperty, "Theme.Warning");
@@ -73,7 +75,7 @@ namespace ThemeLibrary
 
         public static Color GlowOf(DependencyObject element)
         {
-            return ColorOf(Get(element, AccentProperty));
+            return ColorOf(Get(element, GlowProperty));
         }
 
         /// <summary>A dark theme is one whose text is light.</summary>
