@@ -3,17 +3,25 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using System.Windows.Threading;
 
 namespace ThemeLibrary
 {
     /// <summary>
     /// The window's background drawn from its theme: the paper or gradient, the decor (orbs, stars, grids, tiled
-    /// patterns, scanlines, vignette) and the frame. Still: it is drawn again only on resize and theme change.
+    /// patterns, scanlines, vignette) and the frame. It is drawn again only on resize, theme change and a change of
+    /// <see cref="ThemeManager.AnimationsChanged"/>; while animations are on and the theme is animated, the first
+    /// <see cref="ThemeManager.DriftingOrbs"/> orbs drift: a timer at <see cref="ThemeManager.BackdropFrameRate"/> moves
+    /// their transforms, and the still layers are not drawn again. It ticks only while the backdrop is shown.
     /// </summary>
     public class Backdrop : FrameworkElement
     {
         public static readonly DependencyProperty ThemeProperty = DependencyProperty.Register(nameof(Theme), typeof(Theme),
-            typeof(Backdrop), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender));
+            typeof(Backdrop), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender,
+                (d, e) => ((Backdrop)d).UpdateDrift()));
+
+        /// <summary>Where the three orbs stand, as parts of the width and height.</summary>
+        static readonly Point[] OrbAt = { new Point(0.12, 0.12), new Point(0.95, 0.85), new Point(0.56, 0.08) };
 
         public Theme Theme
         {
@@ -23,6 +31,80 @@ namespace ThemeLibrary
 
         Theme tilesFor;
         List<Brush> tiles;
+        readonly TranslateTransform[] drift = { new TranslateTransform(), new TranslateTransform(), new TranslateTransform() };
+        readonly DispatcherTimer timer = new DispatcherTimer();
+        readonly DateTime start = DateTime.UtcNow;
+        bool loaded;
+        Window window;
+
+        public Backdrop()
+        {
+            timer.Tick += (s, e) => Drift();
+            Loaded += (s, e) =>
+            {
+                Detach();
+                loaded = true;
+                ThemeManager.AnimationsChanged += OnAnimationsChanged;
+                window = Window.GetWindow(this);
+                if (window != null) window.StateChanged += OnWindowStateChanged;
+                // the settings may have changed while it was unloaded
+                InvalidateVisual();
+                UpdateDrift();
+            };
+            Unloaded += (s, e) =>
+            {
+                Detach();
+                UpdateDrift();
+            };
+            IsVisibleChanged += (s, e) => UpdateDrift();
+        }
+
+        void Detach()
+        {
+            loaded = false;
+            ThemeManager.AnimationsChanged -= OnAnimationsChanged;
+            if (window != null) window.StateChanged -= OnWindowStateChanged;
+            window = null;
+        }
+
+        void OnAnimationsChanged(object sender, EventArgs e)
+        {
+            InvalidateVisual();
+            UpdateDrift();
+        }
+
+        void OnWindowStateChanged(object sender, EventArgs e) => UpdateDrift();
+
+        /// <summary>How many of the theme's orbs drift: none with animations off, a still theme or no orbs.</summary>
+        static int Drifting(Theme t)
+        {
+            return ThemeManager.AnimationsEnabled && t.Animated && (t.Decor & DecorKind.Orbs) != 0 ? ThemeManager.DriftingOrbs : 0;
+        }
+
+        /// <summary>Runs the timer while orbs drift and the backdrop is shown: loaded, visible, not minimised.</summary>
+        void UpdateDrift()
+        {
+            Theme t = Theme;
+            if (loaded && IsVisible && (window == null || window.WindowState != WindowState.Minimized) && t != null && Drifting(t) > 0)
+            {
+                timer.Interval = TimeSpan.FromSeconds(1.0 / ThemeManager.BackdropFrameRate);
+                Drift();
+                timer.Start();
+            }
+            else timer.Stop();
+        }
+
+        /// <summary>Moves the orbs slowly round their places; the centres stay on the backdrop.</summary>
+        void Drift()
+        {
+            double w = ActualWidth, h = ActualHeight, m = Math.Max(w, h), s = (DateTime.UtcNow - start).TotalSeconds;
+            for (int i = 0; i < drift.Length; i++)
+            {
+                double x = OrbAt[i].X * w, y = OrbAt[i].Y * h;
+                drift[i].X = Math.Max(0, Math.Min(w, x + Math.Sin(s / 9 + 2 * i) * m * 0.03)) - x;
+                drift[i].Y = Math.Max(0, Math.Min(h, y + Math.Cos(s / 11 + 2 * i) * m * 0.03)) - y;
+            }
+        }
 
         /// <summary>The width of the frame's band along the window edge; 0 without a frame.</summary>
         internal static double FrameBand(Theme t)
@@ -42,9 +124,10 @@ namespace ThemeLibrary
             if ((decor & DecorKind.Orbs) != 0)
             {
                 double m = Math.Max(w, h);
-                Orb(dc, t.Orb1, 0.50, new Point(0.12 * w, 0.12 * h), 0.30 * m);
-                Orb(dc, t.Orb2, 0.50, new Point(0.95 * w, 0.85 * h), 0.36 * m);
-                Orb(dc, t.Orb3, 0.35, new Point(0.56 * w, 0.08 * h), 0.22 * m);
+                int drifting = Drifting(t);
+                Orb(dc, t.Orb1, 0.50, new Point(OrbAt[0].X * w, OrbAt[0].Y * h), 0.30 * m, drifting > 0 ? drift[0] : null);
+                Orb(dc, t.Orb2, 0.50, new Point(OrbAt[1].X * w, OrbAt[1].Y * h), 0.36 * m, drifting > 1 ? drift[1] : null);
+                Orb(dc, t.Orb3, 0.35, new Point(OrbAt[2].X * w, OrbAt[2].Y * h), 0.22 * m, drifting > 2 ? drift[2] : null);
             }
             if ((decor & DecorKind.Stars) != 0)
             {
@@ -110,7 +193,8 @@ namespace ThemeLibrary
             Frame(dc, t, w, h);
         }
 
-        static void Orb(DrawingContext dc, Color c, double opacity, Point at, double radius)
+        /// <summary>An orb; a drifting one is drawn under its transform, which the timer moves.</summary>
+        static void Orb(DrawingContext dc, Color c, double opacity, Point at, double radius, Transform move)
         {
             Color lit = ColorMath.WithAlpha(c, (byte)(c.A * opacity));
             var stops = new GradientStopCollection
@@ -119,7 +203,9 @@ namespace ThemeLibrary
                 new GradientStop(ColorMath.WithAlpha(lit, (byte)(lit.A * 0.45)), 0.5),
                 new GradientStop(ColorMath.WithAlpha(lit, 0), 1)
             };
+            if (move != null) dc.PushTransform(move);
             dc.DrawEllipse(new RadialGradientBrush(stops), null, at, radius, radius);
+            if (move != null) dc.Pop();
         }
 
         /// <summary>The frame: ruled lines in the band along the edge, with rivets or corner marks by kind.</summary>
