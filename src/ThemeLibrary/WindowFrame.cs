@@ -75,8 +75,18 @@ namespace ThemeLibrary
             }));
             CommandBindings.Add(new CommandBinding(SystemCommands.CloseWindowCommand,
                 (s, e) => SystemCommands.CloseWindow(Window.GetWindow(this))));
-            Loaded += (s, e) => { ThemeManager.ThemeChanged += OnThemeChanged; OnThemeChanged(null, EventArgs.Empty); };
-            Unloaded += (s, e) => ThemeManager.ThemeChanged -= OnThemeChanged;
+            Loaded += (s, e) =>
+            {
+                ThemeManager.ThemeChanged += OnThemeChanged;
+                ThemeManager.UiScaleChanged += OnUiScaleChanged;
+                OnThemeChanged(null, EventArgs.Empty);
+                OnUiScaleChanged(null, EventArgs.Empty);
+            };
+            Unloaded += (s, e) =>
+            {
+                ThemeManager.ThemeChanged -= OnThemeChanged;
+                ThemeManager.UiScaleChanged -= OnUiScaleChanged;
+            };
         }
 
         public override void OnApplyTemplate()
@@ -95,12 +105,19 @@ namespace ThemeLibrary
                 var window = Window.GetWindow(this) as ThemedWindow;
                 if (window != null && (window.IsBlurred || window.IsMaterial)) backdrop.Visibility = Visibility.Collapsed;
             }
+            OnUiScaleChanged(null, EventArgs.Empty);
             UpdateClip();
         }
 
         void OnThemeChanged(object sender, EventArgs e)
         {
             if (backdrop != null) backdrop.Theme = ThemeManager.Current;
+        }
+
+        /// <summary>Scales the title bar and the content by the interface scale; the outer margin stays as it is.</summary>
+        void OnUiScaleChanged(object sender, EventArgs e)
+        {
+            if (chrome != null) chrome.LayoutTransform = new ScaleTransform(ThemeManager.UiScale, ThemeManager.UiScale);
         }
 
         static void OnShapeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)

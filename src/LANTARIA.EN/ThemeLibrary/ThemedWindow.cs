@@ -276,9 +276,10 @@ namespace ThemeLibrary {
             bool straightEdges = IsMaximized || IsBlurred || IsMaterial;
             // With straight edges there is no outer margin above the title bar;
             // otherwise the caption row starts below the margin.
+            // The title bar grows with the interface scale (WindowFrame scales it).
             double topInset = straightEdges ? 0 : OuterMargin.Top;
             var chrome = new WindowChrome {
-                CaptionHeight = Math.Max(0, topInset + TitleBarMargin.Top + TitleBarHeight - 4),
+                CaptionHeight = Math.Max(0, topInset + (TitleBarMargin.Top + TitleBarHeight) * ThemeManager.UiScale - 4),
                 // On a maximised window a resize border at the corners would catch clicks
                 // meant for the close button – so nothing is left
                 ResizeBorderThickness = IsMaximized ? new Thickness(0)
@@ -312,9 +313,14 @@ namespace ThemeLibrary {
                 Closed += (_, __) => ThemeManager.ThemeChanged -= OnThemeChangedForMaterial;
             }
             else if (IsBlurred) NativeMethods.EnableBlurBehind(hwnd);
+            // The frame scales its content; the caption row follows
+            ThemeManager.UiScaleChanged += OnUiScaleChanged;
+            Closed += (_, __) => ThemeManager.UiScaleChanged -= OnUiScaleChanged;
             // Apply the region now that the handle exists
             UpdateRegion();
         }
+
+        void OnUiScaleChanged(object sender, EventArgs e) => UpdateChrome();
 
         void OnThemeChangedForMaterial(object sender, EventArgs e) {
             var theme = ThemeManager.Current;
