@@ -211,6 +211,8 @@ namespace ThemeLibrary
         /// <summary>The frame: ruled lines in the band along the edge, with rivets or corner marks by kind.</summary>
         static void Frame(DrawingContext dc, Theme t, double w, double h)
         {
+            // Stand-in: the ornaments of the frames ArtNouveau, Egyptian, Engraved, Seal, Meander, ArtDeco, Celtic, Arabesque,
+            // Runic and Victorian are missing art, so they are drawn below as plain ruled bands with corner marks.
             double band = FrameBand(t);
             if (band == 0 || w < band * 2 || h < band * 2) return;
             Color ink = t.Frame == FrameKind.DoubleGold ? t.Accent2 : t.Family == ThemeFamily.Terminal ? t.Accent : t.Edge;

@@ -175,6 +175,8 @@ namespace ThemeLibrary
         /// <summary>The window's paper: the texture's colour, or the three background colours as a diagonal gradient.</summary>
         internal static Brush WindowBackground(Theme t)
         {
+            // Stand-in: the texture pictures (TextureKind: Parchment, Marble, Wood, Leather and the rest) are missing art,
+            // so a textured theme's window is painted plain in its Paper colour.
             if (t.Texture != TextureKind.None) return Solid(t.Paper);
             var b = new LinearGradientBrush(new GradientStopCollection
             {
