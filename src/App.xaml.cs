@@ -58,7 +58,7 @@ namespace Numerograph
 
                     win.SaveSnapshot(e.Args[1], w, h, true);
                 }
-                catch (Exception ex) { QuietFail(ex); }
+                catch (Exception ex) { QuietFail(ex); Shutdown(1); return; }
                 Shutdown();
                 return;
             }
@@ -77,7 +77,7 @@ namespace Numerograph
                     if (e.Args[0] == "--dump") Dump(int.Parse(e.Args[1]), e.Args[2], System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Skip(e.Args, 3)));
                     else Snapshot(int.Parse(e.Args[1]), e.Args[2], System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Skip(e.Args, 3)));
                 }
-                catch (Exception ex) { QuietFail(ex); }
+                catch (Exception ex) { QuietFail(ex); Shutdown(1); return; }
                 Shutdown();
                 return;
             }

@@ -85,7 +85,7 @@ namespace Numerograph.Controls
                 for (int i = 0; i < orbit.Count; i++)
                 {
                     double y = 56 + i * 92 + 46;          // rows centred on their band
-                    Arrow(c, new Point(206, y), new Point(158, mid), Emerald);
+                    Arrow(c, new Point(253, y), new Point(103, mid), Emerald);
                     Orb(c, 253, y, 30, orbit[i].Value, orbit[i].Label, orbit[i].Note, i % 2 == 0 ? Emerald : Rose);
                 }
             return c;

@@ -18,10 +18,11 @@ namespace Numerograph.Controls
         public static void Render(Panel host, Reading r)
         {
             host.Children.Clear();
-            FrameworkElement portrait = null; string title = "Scheme";
+            FrameworkElement portrait = null; string title = "Scheme"; VisualBlock shown = null;
             foreach (var b in r.Blocks)
                 if (b is VisualBlock vb && vb.Portrait && portrait == null)
                 {
+                    shown = vb;
                     portrait = Safe(vb);
                     if (!string.IsNullOrEmpty(vb.Title)) title = vb.Title;
                 }
@@ -54,7 +55,7 @@ namespace Numerograph.Controls
             var st = new StackPanel { Margin = new Thickness(0, 0, 3, 8) };
             foreach (var b in r.Blocks)
             {
-                if (b is VisualBlock vb && vb.Portrait) continue;
+                if (b == shown) continue;
                 var el = Build(b);
                 if (el != null) st.Children.Add(el);
             }

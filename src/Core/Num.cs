@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 
@@ -58,7 +59,7 @@ namespace Numerograph.Core
         /// <summary>The digits of a date written dd.MM.yyyy, zeros included.</summary>
         public static int[] DateDigits(DateTime d)
         {
-            return d.ToString("ddMMyyyy").Select(c => c - '0').ToArray();
+            return d.ToString("ddMMyyyy", CultureInfo.InvariantCulture).Select(c => c - '0').ToArray();
         }
 
         public static string Join(IEnumerable<int> ints, string sep) { return string.Join(sep, ints); }

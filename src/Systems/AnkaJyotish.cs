@@ -179,7 +179,7 @@ namespace Numerograph.Systems
             r.Card(b.Entry(H3Weekday, mul + " · " + Week[dow]), Tone.Gold);
 
             // a birth around midnight: the Vedic day (before sunrise) is the previous one
-            if (d.Hour == 0)
+            if (d.TimeOfDay != TimeSpan.Zero && d.Hour == 0)
                 r.Note("Born around midnight: the calendar day is " + Week[dow] + ", the Vedic day (before sunrise) is " + Week[vedicDow] + ".");
             r.Note("Ages of the mulank (" + Graha[mul] + "): " + string.Join(" ", Enumerable.Range(0, 10).Select(i => mul + 9 * i).Where(a => a <= 90)));
             r.Note("Ages of the bhagyank (" + Graha[bhag] + "): " + string.Join(" ", Enumerable.Range(0, 10).Select(i => bhag + 9 * i).Where(a => a <= 90)));

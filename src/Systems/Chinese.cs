@@ -70,7 +70,7 @@ namespace Numerograph.Systems
             if (digits.Length == 0)
             {
                 var birth = p.Date(Field.Date.Key);
-                if (birth.HasValue) digits = birth.Value.ToString("ddMMyyyy");
+                if (birth.HasValue) digits = birth.Value.ToString("ddMMyyyy", CultureInfo.InvariantCulture);
             }
 
             var b = Book;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Numerograph.Core;
 using Xunit;
 
@@ -19,6 +20,11 @@ namespace Numerograph.Tests
             Assert.Equal("7", Num.Trace(7));
             Assert.Equal("22/4", Num.Master(22));
             Assert.Equal(new[] { 1, 0, 0, 7, 1, 8, 5, 6 }, Num.DateDigits(new DateTime(1856, 7, 10)));
+            // the Gregorian year, whatever the calendar of the culture (Thai: the Buddhist era, 2399)
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+            try { Assert.Equal(new[] { 1, 0, 0, 7, 1, 8, 5, 6 }, Num.DateDigits(new DateTime(1856, 7, 10))); }
+            finally { CultureInfo.CurrentCulture = culture; }
         }
 
         [Fact]

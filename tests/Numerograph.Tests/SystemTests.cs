@@ -132,6 +132,8 @@ namespace Numerograph.Tests
             Assert.Equal(new[] { "1", "1", "8" }, new[] { "Mulank", "Bhagyank", "Namank" }.Select(x => Tile(r, x)));
             HasCard(r, 9, "Mulank and the Name Number", "1 — name 8");
             HasCard(r, 9, "Number and Weekday", "1 · Thursday");
+            // a date without a time says nothing of midnight
+            Assert.DoesNotContain(r.Blocks.OfType<NoteBlock>(), n => n.Text.StartsWith("Born around midnight"));
         }
 
         [Fact]

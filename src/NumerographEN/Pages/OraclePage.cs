@@ -87,7 +87,7 @@ public sealed class OraclePage : UserControl
             var c=_inputs[f.Key];
             string v=_p[f.Key];
             if(c is TextBox tb){if(tb.Text!=v)tb.Text=v;}
-            else((ComboBox)c).SelectedItem=Array.IndexOf(f.Options,v)>=0?v:f.Options[0];
+            else((ComboBox)c).SelectedItem=Array.IndexOf(f.Options,v)>=0?v:_p[f.Key]=f.Options[0];
         }
         _loading=false;
         Recompute();

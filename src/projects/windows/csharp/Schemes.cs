@@ -248,7 +248,7 @@ namespace Numerograph.Controls
             PcText(c, 100, 542, "gold — auspicious (吉)", 11, Gold, 0, false, PcSerif);
             PcText(c, 250, 542, "ink — mixed (半吉)", 11, Ink, 0, false);
             PcText(c, 440, 542, "red — inauspicious (凶)", 11, Rose, 0);
-            PcText(c, 320, 566, "framed — the five grids: " + string.Join(", ", five.Where(n => n > 0).Distinct().OrderBy(n => n)) + "; after 81 the count starts again (82 = 1)",
+            PcText(c, 320, 566, "framed — the five grids: " + string.Join(", ", five.Where(n => n > 0).Distinct().OrderBy(n => n)) + "; after 81 the count starts again (82 = 2)",
                    10.5, Dim, 1);
             PcCaption(c, 640, 600, "The eighty-one stroke numbers: gold — auspicious, ink — mixed, red with a line — inauspicious.");
             return c;
