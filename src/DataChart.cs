@@ -277,7 +277,7 @@ namespace ThemeLibrary
             double band = plot.Width / n;
             double gap = groups > 1 ? Math.Max(1, Math.Min(4, band * 0.03)) : 0;
             double group = band * (groups > 1 ? 0.78 : 0.58);
-            double barWidth = Math.Min(56, (group - gap * (groups - 1)) / groups);
+            double barWidth = Math.Max(0, Math.Min(56, (group - gap * (groups - 1)) / groups));
             double total = barWidth * groups + gap * (groups - 1);
             double progress = Math.Max(0, Math.Min(1, Progress));
             double zero = YOf(Math.Max(scale.Min, Math.Min(scale.Max, 0)), plot, scale);

@@ -56,7 +56,7 @@ namespace ThemeLibrary
         {
             string id = ThemeManager.Current != null ? ThemeManager.Current.Id : null;
             var item = Items.OfType<ComboBoxItem>().FirstOrDefault(i => (string)i.Tag == id);
-            if (item == null || item == SelectedItem) return;
+            if (id == null || item == null || item == SelectedItem) return;
             syncing = true;
             SelectedItem = item;
             syncing = false;

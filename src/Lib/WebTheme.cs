@@ -584,7 +584,7 @@ decor:function(c){cfg=c;(c&&c.patterns||[]).forEach(function(p){p.img=new Image(
             }
             var radial = value as RadialGradientBrush;
             if (radial != null)
-                return "radial-gradient(ellipse " + Num(radial.RadiusX * 200) + "% " + Num(radial.RadiusY * 200) + "% at " +
+                return "radial-gradient(ellipse " + Num(radial.RadiusX * 100) + "% " + Num(radial.RadiusY * 100) + "% at " +
                        Num(radial.Center.X * 100) + "% " + Num(radial.Center.Y * 100) + "%," + Stops(radial.GradientStops, radial.Opacity) + ")";
 
             var image = value as ImageBrush;

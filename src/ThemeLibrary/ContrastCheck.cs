@@ -55,7 +55,7 @@ namespace ThemeLibrary
                 Pair("Заголовок окна", Brush(d, "Theme.Title.Foreground"), title, Large),
                 Pair("Текст на панели", t.Text, card, Body),
                 // Подписи полей идут мелким капсом: это текст, а не заголовок.
-                Pair("Подпись на панели", Brush(d, "Theme.Label.Foreground"), card, Large),
+                Pair("Подпись на панели", Brush(d, "Theme.Label.Foreground"), card, Body),
                 Pair("Заголовок панели", Brush(d, "Theme.Card.TitleForeground"), card, Large),
                 Layer(d, "Кнопка", "Theme.Button.Foreground", "Theme.Button.Background", card, Body),
                 Layer(d, "Главная кнопка", "Theme.AccentButton.Foreground", "Theme.AccentButton.Background", card, Large),
