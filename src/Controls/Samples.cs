@@ -387,8 +387,8 @@ namespace Numerograph.Controls
         // === Pinnacles and challenges (leaf 14) ============================
         public static FrameworkElement PinDiamondScheme(int cur)
         {
-            var lf = LeafFrame(30, 16, 560, 592, out var cv);
-            LeafTitle(cv, 310, 40, "Diamond of Pinnacles and Challenges", 16, Gold, false);
+            var lf = SheetFrame(30, 16, 560, 592, out var cv);
+            SheetTitle(cv, 310, 40, "Diamond of Pinnacles and Challenges", 16, Gold, false);
             PinDiamond(cv, new[] { "M", "D", "Y" }, 15, new[] { "M+D", "D+Y", "I+II", "M+Y" }, 15,
                 new[] { "M−D", "D−Y", "1−2", "M−Y" }, 13, cur);
             return lf;

@@ -548,7 +548,7 @@ namespace Numerograph.Controls
         internal static Brush PynPaper => B(GemPaper);
         internal static Brush PynHot => B(GemHot);
         internal static Brush PynDeep => PcDeep;
-        internal static Color PynInkLine => LeafLineInk;
+        internal static Color PynInkLine => SheetLineInk;
 
         /// <summary>A word with its first letter capital, the rest small.</summary>
         public static string PynCap(string w) => string.IsNullOrEmpty(w) ? w : char.ToUpperInvariant(w[0]) + w.Substring(1).ToLowerInvariant();

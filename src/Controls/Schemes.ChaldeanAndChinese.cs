@@ -394,7 +394,7 @@ namespace Numerograph.Controls
             {
                 case 'K': return Color.FromArgb(128, Rose.R, Rose.G, Rose.B);
                 case 'F': return Color.FromArgb(112, Gold.R, Gold.G, Gold.B);
-                case 'N': return LeafDeep;
+                case 'N': return SheetDeep;
                 case 'C': return CmpDark;
                 default: return null;
             }

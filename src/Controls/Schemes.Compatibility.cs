@@ -21,39 +21,39 @@ namespace Numerograph.Controls
         public static FrameworkElement CmpCircle(int pa, int pb, char rel)
         {
             double w = 532, h = 598;
-            var root = LeafFrame(34, 34, w, h, out var c);
+            var root = SheetFrame(34, 34, w, h, out var c);
 
             // доска, кольцо и девять гнёзд на кольце
-            LeafCircle(c, 300, 300, 254, null, LeafDeep, 8);
-            LeafCircle(c, 300, 300, 258, null, LeafLineInk, 1.6);
-            LeafCircle(c, 300, 300, 250, null, Hair, 0.6);
+            SheetCircle(c, 300, 300, 254, null, SheetDeep, 8);
+            SheetCircle(c, 300, 300, 258, null, SheetLineInk, 1.6);
+            SheetCircle(c, 300, 300, 250, null, Hair, 0.6);
             var pos = new Point[10];
             for (int i = 1; i <= 9; i++) pos[i] = OnCircle(300, 300, 210, i - 1, 9, -90);
             int[][] pairs = { new[]{1,2}, new[]{1,3}, new[]{2,6}, new[]{2,9}, new[]{3,5}, new[]{4,6}, new[]{4,7}, new[]{6,8} };
-            foreach (var q in pairs) LeafLine(c, pos[q[0]].X, pos[q[0]].Y, pos[q[1]].X, pos[q[1]].Y, Hair, 0.9, new double[]{5,4});
+            foreach (var q in pairs) SheetLine(c, pos[q[0]].X, pos[q[0]].Y, pos[q[1]].X, pos[q[1]].Y, Hair, 0.9, new double[]{5,4});
             // тройки мужества, труда и сердца — три треугольника по кольцу
             CmpTriangle(c, pos[1], pos[5], pos[7], Rose);
-            CmpTriangle(c, pos[2], pos[4], pos[8], LeafLineInk);
+            CmpTriangle(c, pos[2], pos[4], pos[8], SheetLineInk);
             CmpTriangle(c, pos[3], pos[6], pos[9], Gold);
             // связь пары: сплошная у родства и дружбы, иначе пунктир
-            if (pa >= 1 && pa <= 9 && pb >= 1 && pb <= 9 && pa != pb) LeafLine(c, pos[pa].X, pos[pa].Y, pos[pb].X, pos[pb].Y, Gold, 2.6,
+            if (pa >= 1 && pa <= 9 && pb >= 1 && pb <= 9 && pa != pb) SheetLine(c, pos[pa].X, pos[pa].Y, pos[pb].X, pos[pb].Y, Gold, 2.6,
                 rel == 'K' || rel == 'F' ? null : new double[] { 6, 4 });
             for (int i = 1; i <= 9; i++)
             {
                 bool hot = i == pa || i == pb;
-                LeafCircle(c, pos[i].X, pos[i].Y, 24, LeafHole, null, 0);
-                var e = LeafCircle(c, pos[i].X, pos[i].Y, 24, hot ? Color.FromArgb(48, Gold.R, Gold.G, Gold.B) : (Color?)null, hot ? Gold : LeafLineInk, hot ? 2 : 1.3);
-                if (hot) e.Effect = LeafGlow(Gold);
-                LeafT(c, pos[i].X, pos[i].Y + 8, i.ToString(), 22, hot ? Gold : Rose, 1, false, false, 0);
+                SheetCircle(c, pos[i].X, pos[i].Y, 24, SheetHole, null, 0);
+                var e = SheetCircle(c, pos[i].X, pos[i].Y, 24, hot ? Color.FromArgb(48, Gold.R, Gold.G, Gold.B) : (Color?)null, hot ? Gold : SheetLineInk, hot ? 2 : 1.3);
+                if (hot) e.Effect = SheetGlow(Gold);
+                SheetT(c, pos[i].X, pos[i].Y + 8, i.ToString(), 22, hot ? Gold : Rose, 1, false, false, 0);
             }
-            LeafCircle(c, 300, 300, 46, LeafDeep, LeafLineInk, 0.8);
-            LeafTitle(c, 300, 296, "CIRCLE OF", 10.5, Gold, false);
-            LeafTitle(c, 300, 312, "FRIENDS", 10.5, Gold, false);
+            SheetCircle(c, 300, 300, 46, SheetDeep, SheetLineInk, 0.8);
+            SheetTitle(c, 300, 296, "CIRCLE OF", 10.5, Gold, false);
+            SheetTitle(c, 300, 312, "FRIENDS", 10.5, Gold, false);
             // легенда под кругом
-            LeafLine(c, 40, 596, 70, 596, Rose, 2);       LeafT(c, 76, 600, "1 · 5 · 7 — mind and will", 11, Ink, 0, false, false, 0);
-            LeafLine(c, 232, 596, 262, 596, LeafLineInk, 2); LeafT(c, 268, 600, "2 · 4 · 8 — work", 11, Ink, 0, false, false, 0);
-            LeafLine(c, 392, 596, 422, 596, Gold, 2);     LeafT(c, 428, 600, "3 · 6 · 9 — heart", 11, Ink, 0, false, false, 0);
-            LeafLine(c, 200, 618, 230, 618, Hair, 0.9, new double[]{5,4}); LeafT(c, 236, 622, "friendship between different families", 11, Ink, 0, false, false, 0);
+            SheetLine(c, 40, 596, 70, 596, Rose, 2);       SheetT(c, 76, 600, "1 · 5 · 7 — mind and will", 11, Ink, 0, false, false, 0);
+            SheetLine(c, 232, 596, 262, 596, SheetLineInk, 2); SheetT(c, 268, 600, "2 · 4 · 8 — work", 11, Ink, 0, false, false, 0);
+            SheetLine(c, 392, 596, 422, 596, Gold, 2);     SheetT(c, 428, 600, "3 · 6 · 9 — heart", 11, Ink, 0, false, false, 0);
+            SheetLine(c, 200, 618, 230, 618, Hair, 0.9, new double[]{5,4}); SheetT(c, 236, 622, "friendship between different families", 11, Ink, 0, false, false, 0);
             return root;
         }
         private static void CmpTriangle(Canvas c, Point a, Point b, Point d, Color col)
@@ -66,22 +66,22 @@ namespace Numerograph.Controls
 
         public static FrameworkElement CmpTable(char[,] tab, string nameA, string nameB, int pa, int pb, int ea, int eb, int sa, int sb)
         {
-            var root = LeafFrame(40, 16, 480, 530, out var c);
-            LeafTitle(c, 280, 38, "The Friendship Table of Numbers", 16, Gold, false);
+            var root = SheetFrame(40, 16, 480, 530, out var c);
+            SheetTitle(c, 280, 38, "The Friendship Table of Numbers", 16, Gold, false);
             var tags = new Dictionary<int, List<string>>();
             Action<int, int, string> put = (a, b, s) => { if (a < 1 || a > 9 || b < 1 || b > 9) return; int k = a * 10 + b; if (!tags.ContainsKey(k)) tags[k] = new List<string>(); tags[k].Add(s); };
             put(pa, pb, "path"); put(ea, eb, "expr."); put(sa, sb, "soul");
-            for (int j = 1; j <= 9; j++) LeafT(c, 111 + 46*(j-1), 62, j.ToString(), 15, j == pb ? Gold : Rose, 1, false, j == pb, 0);
+            for (int j = 1; j <= 9; j++) SheetT(c, 111 + 46*(j-1), 62, j.ToString(), 15, j == pb ? Gold : Rose, 1, false, j == pb, 0);
             for (int i = 1; i <= 9; i++)
             {
                 double y = 70 + 46*(i-1);
-                LeafT(c, 74, y + 28, i.ToString(), 15, i == pa ? Gold : Rose, 2, false, i == pa, 0);
+                SheetT(c, 74, y + 28, i.ToString(), 15, i == pa ? Gold : Rose, 2, false, i == pa, 0);
                 for (int j = 1; j <= 9; j++)
                 {
                     double x = 88 + 46*(j-1);
                     char ch = tab[i-1, j-1];
-                    LeafRect(c, x, y, 46, 46, CmpFill(ch), Hair, 0.8);
-                    LeafT(c, x + 23, y + 28, ch.ToString(), 14, CmpInk(ch), 1, false, false, 0);
+                    SheetRect(c, x, y, 46, 46, CmpFill(ch), Hair, 0.8);
+                    SheetT(c, x + 23, y + 28, ch.ToString(), 14, CmpInk(ch), 1, false, false, 0);
                 }
             }
             foreach (var kv in tags)
@@ -89,19 +89,19 @@ namespace Numerograph.Controls
                 int i = kv.Key / 10, j = kv.Key % 10;
                 double x = 88 + 46*(j-1), y = 70 + 46*(i-1);
                 bool path = kv.Value.Contains("path");
-                var r = LeafRect(c, x + 1, y + 1, 44, 44, null, Gold, path ? 2.4 : 1.5);
-                if (path) r.Effect = LeafGlow(Gold);
-                LeafT(c, x + 23, y + 11, string.Join("·", kv.Value), kv.Value.Count > 1 ? 7 : 8.5, Gold, 1, false, false, 0);
+                var r = SheetRect(c, x + 1, y + 1, 44, 44, null, Gold, path ? 2.4 : 1.5);
+                if (path) r.Effect = SheetGlow(Gold);
+                SheetT(c, x + 23, y + 11, string.Join("·", kv.Value), kv.Value.Count > 1 ? 7 : 8.5, Gold, 1, false, false, 0);
             }
             // легенда под клеткой
             char[] kk = { 'K', 'F', 'N', 'C', 'M' };
             string[] lbl = { "K — kinship", "F — friendship", "N — neutral", "C — conflict", "M — mirror" };
             for (int i = 0; i < 5; i++)
             {
-                LeafRect(c, 48 + 96*i, 498, 16, 16, CmpFill(kk[i]), LeafLineInk, 0.6);
-                LeafT(c, 69 + 96*i, 511, lbl[i], 10, Ink, 0, false, false, 0);
+                SheetRect(c, 48 + 96*i, 498, 16, 16, CmpFill(kk[i]), SheetLineInk, 0.6);
+                SheetT(c, 69 + 96*i, 511, lbl[i], 10, Ink, 0, false, false, 0);
             }
-            LeafT(c, 280, 536, "row — " + CmpShort(nameA) + ", column — " + CmpShort(nameB) + "; in gold — the couple’s cells",  10.5, Dim, 1, true, false, 0);
+            SheetT(c, 280, 536, "row — " + CmpShort(nameA) + ", column — " + CmpShort(nameB) + "; in gold — the couple’s cells",  10.5, Dim, 1, true, false, 0);
             return root;
         }
 
@@ -110,8 +110,8 @@ namespace Numerograph.Controls
         public static FrameworkElement CmpLevels(string nameA, string nameB, int[] a, int[] b,
                                                  string[] rel, char[] relKey)
         {
-            var root = LeafFrame(50, 16, 600, 300, out var c);
-            LeafTitle(c, 350, 38, "Three Levels of Comparison", 16, Gold, false);
+            var root = SheetFrame(50, 16, 600, 300, out var c);
+            SheetTitle(c, 350, 38, "Three Levels of Comparison", 16, Gold, false);
             string[] md = { "SOUL", "EXPRESSION", "PATH" };
             string[] ru = { "what the hearts want", "how they act and speak", "where fate leads" };
             string[] src = { "vowels of the name", "all letters of the name", "date of birth" };
@@ -120,26 +120,26 @@ namespace Numerograph.Controls
             {
                 double y = 62 + 80*k;
                 // карты обоих людей
-                LeafRect(c, 60, y, 130, 50, null, LeafLineInk, 1.0);  LeafT(c, 125, y + 24, A, 12, Ink, 1, true, false, 0);
-                LeafT(c, 125, y + 42, src[k], 10, Dim, 1, false, false, 0);
-                LeafRect(c, 510, y, 130, 50, null, LeafLineInk, 1.0); LeafT(c, 575, y + 24, B, 12, Ink, 1, true, false, 0);
-                LeafT(c, 575, y + 42, src[k], 10, Dim, 1, false, false, 0);
-                LeafLine(c, 190, y + 25, 510, y + 25, Hair, 1.2);
+                SheetRect(c, 60, y, 130, 50, null, SheetLineInk, 1.0);  SheetT(c, 125, y + 24, A, 12, Ink, 1, true, false, 0);
+                SheetT(c, 125, y + 42, src[k], 10, Dim, 1, false, false, 0);
+                SheetRect(c, 510, y, 130, 50, null, SheetLineInk, 1.0); SheetT(c, 575, y + 24, B, 12, Ink, 1, true, false, 0);
+                SheetT(c, 575, y + 42, src[k], 10, Dim, 1, false, false, 0);
+                SheetLine(c, 190, y + 25, 510, y + 25, Hair, 1.2);
                 // печать уровня между ними
-                LeafRect(c, 270, y + 2, 160, 46, LeafDeep, LeafLineInk, 1.0);
-                LeafTitle(c, 350, y + 22, md[k], 13, Rose, false);
-                LeafT(c, 350, y + 40, ru[k], 10.5, Ink, 1, true, false, 0);
+                SheetRect(c, 270, y + 2, 160, 46, SheetDeep, SheetLineInk, 1.0);
+                SheetTitle(c, 350, y + 22, md[k], 13, Rose, false);
+                SheetT(c, 350, y + 40, ru[k], 10.5, Ink, 1, true, false, 0);
                 // числа у своих карт, отношение под центром луча
                 foreach (double x in new[]{230.0, 470.0})
                 {
-                    LeafCircle(c, x, y + 25, 16, LeafHole, Gold, 1.1);
-                    LeafT(c, x, y + 30.5, (x < 300 ? a[k] : b[k]).ToString(), 15, Gold, 1, false, false, 0);
+                    SheetCircle(c, x, y + 25, 16, SheetHole, Gold, 1.1);
+                    SheetT(c, x, y + 30.5, (x < 300 ? a[k] : b[k]).ToString(), 15, Gold, 1, false, false, 0);
                 }
                 char r = relKey[k];
                 var rc = r == 'N' ? Dim : r == 'C' ? Rose : r == 'M' ? Ink : Gold;
-                LeafT(c, 350, y + 64, rel[k], 11.5, rc, 1, true, false, 0);
+                SheetT(c, 350, y + 64, rel[k], 11.5, rc, 1, true, false, 0);
             }
-            LeafT(c, 350, 308, "couple number = one path + the other path, reduced (11 and 22 are kept)", 11, Dim, 1, true, false, 0);
+            SheetT(c, 350, 308, "couple number = one path + the other path, reduced (11 and 22 are kept)", 11, Dim, 1, true, false, 0);
             return root;
         }
 
@@ -149,29 +149,29 @@ namespace Numerograph.Controls
                                                string nameB, string dateB, string numsB,
                                                string rels, int pair, string pairCalc)
         {
-            var root = LeafFrame(100, 16, 500, 440, out var c);
-            LeafTitle(c, 350, 38, CmpShort(nameA) + " and " + CmpShort(nameB), 16, Gold, false);
-            LeafT(c, 350, 56, "path · expression · soul; on the ray — the scores of the three levels and the couple number", 10.5, Dim, 1, true, false, 0);
+            var root = SheetFrame(100, 16, 500, 440, out var c);
+            SheetTitle(c, 350, 38, CmpShort(nameA) + " and " + CmpShort(nameB), 16, Gold, false);
+            SheetT(c, 350, 56, "path · expression · soul; on the ray — the scores of the three levels and the couple number", 10.5, Dim, 1, true, false, 0);
             // сама пара на лучевом графе: пересечение в центре холста
-            LeafLine(c, 350, 273, 350, 185, Gold, 1.4);
-            var hub = LeafCircle(c, 350, 229, 19, Color.FromArgb(224, Rose.R, Rose.G, Rose.B), LeafLineInk, 0.8);
-            hub.Effect = LeafGlow(Rose);
-            LeafT(c, 350, 236, pair.ToString(), 18, Color.FromRgb(30, 22, 18), 1, false, false, 0);
+            SheetLine(c, 350, 273, 350, 185, Gold, 1.4);
+            var hub = SheetCircle(c, 350, 229, 19, Color.FromArgb(224, Rose.R, Rose.G, Rose.B), SheetLineInk, 0.8);
+            hub.Effect = SheetGlow(Rose);
+            SheetT(c, 350, 236, pair.ToString(), 18, Color.FromRgb(30, 22, 18), 1, false, false, 0);
             // луч второго
-            LeafCircle(c, 350, 130, 58, LeafHole, LeafLineInk, 1.3);
-            LeafCircle(c, 350, 130, 53, null, Hair, 0.5);
-            LeafT(c, 350, 112, CmpShort(nameB), 14, Rose, 1, false, false, 0);
-            LeafT(c, 350, 132, numsB, 13, Ink, 1, false, false, 0);
-            LeafT(c, 350, 148, dateB, 10, Dim, 1, false, false, 0);
-            LeafT(c, 350, 206, rels, 11, Dim, 1, true, false, 0);
+            SheetCircle(c, 350, 130, 58, SheetHole, SheetLineInk, 1.3);
+            SheetCircle(c, 350, 130, 53, null, Hair, 0.5);
+            SheetT(c, 350, 112, CmpShort(nameB), 14, Rose, 1, false, false, 0);
+            SheetT(c, 350, 132, numsB, 13, Ink, 1, false, false, 0);
+            SheetT(c, 350, 148, dateB, 10, Dim, 1, false, false, 0);
+            SheetT(c, 350, 206, rels, 11, Dim, 1, true, false, 0);
             // луч первого
-            LeafCircle(c, 350, 345, 70, LeafHole, null, 0);
-            LeafCircle(c, 350, 345, 70, LeafDeep, LeafLineInk, 1.5);
-            LeafCircle(c, 350, 345, 64, null, Hair, 0.6);
-            LeafT(c, 350, 327, CmpShort(nameA), 16, Gold, 1, false, false, 0);
-            LeafT(c, 350, 349, numsA, 15, Ink, 1, false, false, 0);
-            LeafT(c, 350, 367, dateA, 10, Dim, 1, false, false, 0);
-            LeafT(c, 350, 444, "red circle on the ray — the couple number by path: " + pairCalc, 11, Dim, 1, true, false, 0);
+            SheetCircle(c, 350, 345, 70, SheetHole, null, 0);
+            SheetCircle(c, 350, 345, 70, SheetDeep, SheetLineInk, 1.5);
+            SheetCircle(c, 350, 345, 64, null, Hair, 0.6);
+            SheetT(c, 350, 327, CmpShort(nameA), 16, Gold, 1, false, false, 0);
+            SheetT(c, 350, 349, numsA, 15, Ink, 1, false, false, 0);
+            SheetT(c, 350, 367, dateA, 10, Dim, 1, false, false, 0);
+            SheetT(c, 350, 444, "red circle on the ray — the couple number by path: " + pairCalc, 11, Dim, 1, true, false, 0);
             return root;
         }
 
