@@ -89,7 +89,7 @@ namespace Numerograph.Controls
             return p;
         }
 
-        // --- 9. The nine-year cycle ---------------------------------------
+        // --- The nine-year cycle ---------------------------------------
 
         // Each personal year 1-9: the work of the field in that year and the year's essence.
         static readonly string[] CyField = { "", "sowing", "rooting", "sprouting", "weeding", "flowering", "fruiting", "ripening", "harvest", "clearing" };
@@ -160,7 +160,7 @@ namespace Numerograph.Controls
             return c;
         }
 
-        // --- 10. Wheel within a wheel -------------------------------------
+        // --- Wheel within a wheel -------------------------------------
         public static FrameworkElement CyWheelInWheel(int[] years, int[] yearNums, int curYearIdx,
             int[] monthNums, int month, int[] dayNums, int day)
         {
@@ -212,7 +212,7 @@ namespace Numerograph.Controls
         }
         internal static string PcF(double v) => v.ToString("0.0", CultureInfo.InvariantCulture);
 
-        // --- 11. Three great cycles of life -------------------------------
+        // --- Three great cycles of life -------------------------------
         public static FrameworkElement CyThreeCycles(int[] cycleNums, int end1, int end2, int pathR, int age, int cycle)
         {
             var c = New(720, 330);
@@ -277,7 +277,7 @@ namespace Numerograph.Controls
             return c;
         }
 
-        // --- 12. Life folded into nine-year rows --------------------------
+        // --- Life folded into nine-year rows --------------------------
         public static FrameworkElement CyLifeTape(int birthYear, int pathR, int age, int currentYear, int[] cycleNums, int end1, int end2,
             System.Collections.Generic.IDictionary<int, string> marks)
         {
@@ -338,7 +338,7 @@ namespace Numerograph.Controls
             return c;
         }
 
-        // --- 13. Milestone wheel ------------------------------------------
+        // --- Milestone wheel ------------------------------------------
         public static FrameworkElement CyMilestoneWheel(int pathR, string date, int py, System.Collections.Generic.IList<Tuple<string, int, string, bool>> marks)
         {
             var c = New(560, 590);
@@ -384,7 +384,7 @@ namespace Numerograph.Controls
             return c;
         }
 
-        // === Pinnacles and challenges (leaf 14) ============================
+        // === Pinnacles and challenges ============================
         public static FrameworkElement PinDiamondScheme(int cur)
         {
             var lf = SheetFrame(30, 16, 560, 592, out var cv);
