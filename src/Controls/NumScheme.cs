@@ -44,7 +44,7 @@ namespace Numerograph.Controls
         public static FrameworkElement GemGatesCircle(ISet<char> nameLetters, IList<char> namePath)
         {
             var bothWays = namePath != null && namePath.Count > 1;
-            var ink = GemSheet(22, 2, 656, bothWays ? 720 : 700, out var c);
+            var sheet = GemSheet(22, 2, 656, bothWays ? 720 : 700, out var c);
             GemText(c, 350, 22, GemCaps("Sefer Yetzirah · circle of letters"), 14, Rose);
 
             const double cx = 350, cy = 350;
@@ -118,7 +118,7 @@ namespace Numerograph.Controls
                 foreach (var ch in namePath) { if (s.Length > 0) s.Append(' '); s.Append(ch); }
                 GemText(c, 72, 714, "gates of the name: " + s + "\u200E", 13, Gold, -1);
             }
-            return ink;
+            return sheet;
         }
 
         /// <summary>Point on the circle for tick <paramref name="i"/> of 22, counter-clockwise from the top.</summary>
@@ -132,7 +132,7 @@ namespace Numerograph.Controls
         /// planets in a heptagon, simples and signs in a dodecagon.</summary>
         public static FrameworkElement GemThreeKinds(ISet<char> nameLetters)
         {
-            var ink = GemSheet(12, 14, 696, 376, out var c);
+            var sheet = GemSheet(12, 14, 696, 376, out var c);
             GemText(c, 360, 36, GemCaps("Three mothers · seven doubles · twelve simples"), 13.5, Rose);
 
             // Elements: fire, water, air.
@@ -190,7 +190,7 @@ namespace Numerograph.Controls
             GemText(c, 598, 350, "twelve simples: signs and months", 13, Ink);
 
             GemText(c, 360, 382, "3 + 7 + 12 = 22 · order of the planets by the short recension of the Sefer Yetzirah", 12, Dim);
-            return ink;
+            return sheet;
         }
 
         static void GemKindDisc(Canvas ink, double x, double y, double r, char ch, double size,
@@ -205,8 +205,8 @@ namespace Numerograph.Controls
         /// <summary>Atbash, albam and avgad, each pairing a letter with the one substituted for it.</summary>
         public static FrameworkElement GemCiphers(ISet<char> nameLetters)
         {
-            const double ch = 442;
-            var ink = GemSheet(14, 12, 704, ch, out var c);
+            const double height = 442;
+            var sheet = GemSheet(14, 12, 704, height, out var c);
 
             var gold = GemA(128, Gold);
 
@@ -252,7 +252,7 @@ namespace Numerograph.Controls
                 GemText(c, x + 30.5, 408, b.ToString(), 19, hot ? Gold : Rose, face: GemHebrew);
             }
             GemText(c, 360, 442, "each letter is replaced by the next; ת goes round to the beginning — א", 12, Dim);
-            return ink;
+            return sheet;
         }
 
         /// <summary>
@@ -276,7 +276,7 @@ namespace Numerograph.Controls
             double tower = n * 50 + (n - words.Count) * 8 + (words.Count - 1) * 38;
             double width = Math.Max(660, tower + 150), mid = width / 2;
 
-            var ink = GemSheet(0, 14, width, 398, out var c);
+            var sheet = GemSheet(0, 14, width, 398, out var c);
             var head = string.IsNullOrWhiteSpace(name) ? "" : GemCaps(name.Trim()) + "  ·  ";
             GemText(c, mid, 36, head + string.Join(" ", words) + "\u200E", 13, Rose);
 
@@ -333,7 +333,7 @@ namespace Numerograph.Controls
                 ? "all the letters of the name are simples: signs of the zodiac without a single mother or double"
                 : "the name has " + Core.Words.Count(n, "letter") + ": mothers " + mothersN + " (elements) · doubles " + doublesN + " (planets) · simples " + simplesN + " (signs)";
             GemText(c, mid, 393, make, 12.5, Dim);
-            return ink;
+            return sheet;
         }
 
         /// <summary>
