@@ -357,10 +357,10 @@ namespace Numerograph.Controls
                 PcRuns(c, hxGiv, 122, 13, 1, false, null, PcR("地格", Rose), PcR(" earth = " + string.Join("+", giv) + " = " + di, Rose));
             }
             double ax = nf > 0 ? left[nf - 1] + size / 2 - 20 : left[0];
-            double ay = ng > 0 ? left[nf] + size / 2 + 20 : left[nf - 1] + size / 2 + 20;
-            var gold = PcPath(c, "M" + PcF(ax) + ",268 L" + PcF(ax) + ",278 L" + PcF(ay) + ",278 L" + PcF(ay) + ",268", null, Gold, 1.4);
+            double bx = ng > 0 ? left[nf] + size / 2 + 20 : left[nf - 1] + size / 2 + 20;
+            var gold = PcPath(c, "M" + PcF(ax) + ",268 L" + PcF(ax) + ",278 L" + PcF(bx) + ",278 L" + PcF(bx) + ",268", null, Gold, 1.4);
             gold.Effect = PcGlow(Gold, 8, 0.8);
-            PcRuns(c, (ax + ay) / 2, 294, 13, 1, false, null, PcR("人格", Gold), PcR(" person = " + (nf > 0 ? fam[nf - 1] : 0) + "+" + (ng > 0 ? giv[0] : 0) + " = " + ren, Gold));
+            PcRuns(c, (ax + bx) / 2, 294, 13, 1, false, null, PcR("人格", Gold), PcR(" person = " + (nf > 0 ? fam[nf - 1] : 0) + "+" + (ng > 0 ? giv[0] : 0) + " = " + ren, Gold));
             double px1 = left[0] + 13, px2 = left[n - 1] + size - 13;
             PcPath(c, "M" + PcF(px1) + ",318 L" + PcF(px1) + ",328 L" + PcF(px2) + ",328 L" + PcF(px2) + ",318", null, Ink, 1.1);
             PcRuns(c, (px1 + px2) / 2, 344, 13, 1, false, null, PcR("总格", Ink), PcR(" total = " + tian + "+" + di + " = " + zong, Ink));
