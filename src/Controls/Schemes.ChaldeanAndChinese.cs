@@ -177,7 +177,7 @@ namespace Numerograph.Controls
                 int count = spokes.Count(ch => ch == (char)('0' + k));
                 bool hit = count > 0;
                 var stroke = hit ? Gold : kind > 0 ? Gold : kind < 0 ? Rose : Ink;
-                var disc = PcCircle(c, p.X, p.Y, 46, kind > 0 ? (Brush)PcDeep : (hit ? A(16, Gold) : null),
+                var disc = PcCircle(c, p.X, p.Y, 46, kind > 0 ? PcDeep : (hit ? A(16, Gold) : null),
                                      stroke, hit ? 2.2 : 1.3, null);
                 if (hit) disc.Effect = PcGlow(Gold, 12, 0.75);
                 PcText(c, p.X - 14, p.Y - 6, k.ToString(), 26, hit ? Gold : Ink, 1, false, null, hit);

@@ -401,7 +401,7 @@ namespace Numerograph.Controls
                 double a = LsDirAngle(dirs[d]);
                 bool good = d < 4, best = d == 0;
                 var ring = PcSector(c, cEl, cEl, 120, layer + 5, a - 22.5, a + 22.5,
-                    good ? (best ? A(48, Gold) : PcDeep) : (Brush)null, best ? Gold : Ink, best ? 1.4 : 0.9);
+                    good ? (best ? A(48, Gold) : PcDeep) : null, best ? Gold : Ink, best ? 1.4 : 0.9);
                 if (best) ring.Effect = PcGlow(Gold, 16, 0.7);
                 var t2 = PcPolar(cEl, cEl, layer - 30, a);
                 var t1 = PcPolar(cEl, cEl, layer - 30.0 / 2 - 65, a);
