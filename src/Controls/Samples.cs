@@ -176,7 +176,7 @@ namespace Numerograph.Controls
                 bool hot = (i == curYearIdx);
                 var rc = PcRect(c, x, 62, yw, 34, hot ? PcHotFill : (i % 2 == 0 ? null : PcDeep), hot ? Gold : Ink, hot ? 1.4 : 0.8);
                 if (hot) rc.Effect = PcGlow(Gold, 14, 0.8);
-                PcText(c, x + yw / 2, 85, yearNums[i].ToString(), 16, hot ? Ink : Ink, 1, false, null, hot);
+                PcText(c, x + yw / 2, 85, yearNums[i].ToString(), 16, Ink, 1, false, null, hot);
                 PcText(c, x + 4, 72, years[i].ToString(), 7.5, hot ? Gold : PcA(160, Dim), 0);
             }
             PcTextUp(c, 31, 85, "years", 11, Dim, false);

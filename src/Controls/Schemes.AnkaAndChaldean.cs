@@ -483,7 +483,7 @@ namespace Numerograph.Controls
                 if (isToday) PynGlow(cell, Gold, 16, 0.85);
 
                 var parts = ChdCompName[v - 10].Split('|');
-                PynText(root, tx, parts.Length > 1 ? y + 23 : y + 23, v.ToString(), 19,
+                PynText(root, tx, y + 23, v.ToString(), 19,
                         isToday ? Gold : tone, 'm', false, true);
                 if (parts.Length > 1)
                 {

@@ -215,7 +215,7 @@ namespace Numerograph.Controls
             {
                 Text = s, FontSize = size, Foreground = B(col),
                 FontFamily = new FontFamily(bold ? "Segoe UI Semibold" : "Cambria"),
-                FontStyle = bold ? FontStyles.Normal : FontStyles.Normal,
+                FontStyle = FontStyles.Normal,
                 IsHitTestVisible = false,
                 TextAlignment = center ? TextAlignment.Center : TextAlignment.Left
             };
