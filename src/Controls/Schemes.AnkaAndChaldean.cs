@@ -228,7 +228,7 @@ namespace Numerograph.Controls
                     var letter = rows[v][c];
                     var isHot = hot.Contains(letter);
                     if (isHot)
-                        GemRect(ink, cx - 15, 128 + 24 * (double)c, 30, 24, GemA(48, Gold), Colors.Transparent, 0, null, 4);
+                        GemRect(ink, cx - 15, 128 + 24 * c, 30, 24, GemA(48, Gold), Colors.Transparent, 0, null, 4);
                     GemText(ink, cx, 146 + 24 * c, letter.ToString(), 20, isHot ? Gold : Ink);
                 }
                 if (on) GemText(ink, cx, 259, "× " + tally[v + 1], 13, Gold);
