@@ -283,11 +283,11 @@ namespace Numerograph.Controls
             double x = mid + tower / 2;
             var initial = new List<int>();
             var final = new List<string>();
-            var far = new List<int>();
+            var finalSums = new List<int>();
             int mothersN = 0, doublesN = 0, simplesN = 0;
             foreach (var w in words)
             {
-                double mine = x;
+                double right = x;
                 int value = 0, value2 = 0;
                 var foot = new System.Text.StringBuilder();
                 foreach (var ch in w)
@@ -312,9 +312,9 @@ namespace Numerograph.Controls
                     x -= 58;
                 }
                 double left = x + 8;
-                GemPath(c, $"M{GemF(left)},178 L{GemF(left)},188 L{GemF(mine)},188 L{GemF(mine)},178", GemA(192, Ink), 0.9);
-                GemPieces(c, (left + mine) / 2, 209, new[] { w, "= " + value }, 16, Ink);
-                initial.Add(value); final.Add(foot.ToString()); far.Add(value2);
+                GemPath(c, $"M{GemF(left)},178 L{GemF(left)},188 L{GemF(right)},188 L{GemF(right)},178", GemA(192, Ink), 0.9);
+                GemPieces(c, (left + right) / 2, 209, new[] { w, "= " + value }, 16, Ink);
+                initial.Add(value); final.Add(foot.ToString()); finalSums.Add(value2);
                 x = left - 38;
             }
             int total = initial.Sum();
@@ -324,8 +324,8 @@ namespace Numerograph.Controls
 
             GemText(c, mid - tower / 2 - 12, 300, "atbash", 13, Rose, 1);
             var tgt = new List<string>();
-            for (int i = 0; i < final.Count; i++) { if (i > 0) tgt.Add("·"); tgt.Add(final[i]); tgt.Add(far[i].ToString()); }
-            if (final.Count > 1) { tgt.Add("·"); tgt.Add("together " + far.Sum()); }
+            for (int i = 0; i < final.Count; i++) { if (i > 0) tgt.Add("·"); tgt.Add(final[i]); tgt.Add(finalSums[i].ToString()); }
+            if (final.Count > 1) { tgt.Add("·"); tgt.Add("together " + finalSums.Sum()); }
             GemPieces(c, mid, 363, tgt, 15, Ink);
 
             // The make-up of the name by kinds of letters.
