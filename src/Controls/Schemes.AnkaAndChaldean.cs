@@ -476,15 +476,15 @@ namespace Numerograph.Controls
                 char omen = ChdOmen[v - 10];
                 var tone = omen == 'G' ? Gold : omen == 'R' ? Rose : Ink;
                 var wash = omen == 'G' ? A(38, Gold) : omen == 'R' ? A(34, Rose) : PynPaper;
-                bool isToday = v == compound, isDay = v == dayCompound;
-                var cell = PynRect(root, cx, y, 68, 54, isToday ? A(85, Gold) : wash,
-                               isToday || isDay ? Gold : Color.FromArgb(192, tone.R, tone.G, tone.B),
-                               isToday ? 2.2 : isDay ? 1.6 : 1, isDay && !isToday ? PynDash(1.6, 4, 3) : null);
-                if (isToday) PynGlow(cell, Gold, 16, 0.85);
+                bool isCompound = v == compound, isDay = v == dayCompound;
+                var cell = PynRect(root, cx, y, 68, 54, isCompound ? A(85, Gold) : wash,
+                               isCompound || isDay ? Gold : Color.FromArgb(192, tone.R, tone.G, tone.B),
+                               isCompound ? 2.2 : isDay ? 1.6 : 1, isDay && !isCompound ? PynDash(1.6, 4, 3) : null);
+                if (isCompound) PynGlow(cell, Gold, 16, 0.85);
 
                 var parts = ChdCompName[v - 10].Split('|');
                 PynText(root, tx, y + 23, v.ToString(), 19,
-                        isToday ? Gold : tone, 'm', false, true);
+                        isCompound ? Gold : tone, 'm', false, true);
                 if (parts.Length > 1)
                 {
                     PynText(root, tx, y + 37, parts[0], 8.5, Ink);
