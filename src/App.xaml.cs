@@ -20,7 +20,7 @@ namespace Numerograph
             ThemeLibrary.ThemeManager.ThemeChanged += delegate { Palette(); };
             Palette();
 
-            // --window file.png [N] [1360x880] [theme=клин] — тихий снимок окна, для приёмки
+            // --window file.png [N] [1360x880] [theme=клин] — тихий снимок окна
             if (e.Args.Length >= 2 && e.Args[0] == "--window")
             {
                 _quiet = true;
