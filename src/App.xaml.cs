@@ -12,7 +12,7 @@ namespace Numerograph
 
         public App() { ThemeLibrary.DpiSupport.EnableHiDpi(); }
 
-        public static string CheckTheme;
+        public static string CommandLineTheme;
 
         protected override void OnStartup(System.Windows.StartupEventArgs e)
         {
@@ -32,7 +32,7 @@ namespace Numerograph
                     if (!string.IsNullOrEmpty(folder)) System.IO.Directory.CreateDirectory(folder);
 
                     var th = System.Linq.Enumerable.FirstOrDefault(e.Args, a => a.StartsWith("theme="));
-                    if (th != null) { CheckTheme = th.Substring(6); ThemeLibrary.ThemeManager.Apply(CheckTheme, false); }
+                    if (th != null) { CommandLineTheme = th.Substring(6); ThemeLibrary.ThemeManager.Apply(CommandLineTheme, false); }
 
                     int select = 0;
                     double w = 1360, h = 880;

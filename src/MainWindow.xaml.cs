@@ -104,8 +104,8 @@ namespace Numerograph
 
         private void BuildThemes()
         {
-            // App.CheckTheme wins over the stored choice.
-            string saved = App.CheckTheme ?? P["theme"];
+            // App.CommandLineTheme wins over the stored choice.
+            string saved = App.CommandLineTheme ?? P["theme"];
             if (saved.Length > 0 && saved != "Emerald" && Themes.All.Any(t => t.Id == saved))
                 ThemeManager.Apply(saved, false);
             string cur = ThemeManager.Current != null ? ThemeManager.Current.Id : "Emerald";
