@@ -121,7 +121,7 @@ namespace Numerograph.Systems
             var reading = new Reading();
 
             string wheelNote = "in gold — name " + nameN + " " + Planet[nameN] + " and birth " + dayN + " " + Planet[dayN] +
-                               " — " + LadWord(nameN, dayN);
+                               " — " + AccordWord(nameN, dayN);
             reading.Portrait("Figure 2. The Chaldean Circle of Planets",
                 () => Schemes.ChdPlanetWheel(nameN, dayN, wheelNote));
 
@@ -228,9 +228,9 @@ namespace Numerograph.Systems
                 signature = "signature “" + words[0].Text[0] + ". " + Schemes.PynCap(last.Text) + "”";
                 signatureCalc = fi + " + " + last.Sum + " = " + Num.Trace(s2, Num.NoMasters) + " " + PlanetShort[nn];
                 hasSign = Related(nn, day);
-                signFoot = ";  signature " + nn + " " + PlanetShort[nn] + " and birth " + day + " " + PlanetShort[day] + " — " + LadWord(nn, day);
+                signFoot = ";  signature " + nn + " " + PlanetShort[nn] + " and birth " + day + " " + PlanetShort[day] + " — " + AccordWord(nn, day);
             }
-            string footnote = "name " + nameN + " " + PlanetShort[nameN] + " and birth " + day + " " + PlanetShort[day] + " — " + LadWord(nameN, day) + signFoot;
+            string footnote = "name " + nameN + " " + PlanetShort[nameN] + " and birth " + day + " " + PlanetShort[day] + " — " + AccordWord(nameN, day) + signFoot;
             string parts = "";
             if (words.Count >= 2)
                 parts = "partial numbers: " + string.Join(";  ", words.Select(x =>
@@ -240,7 +240,7 @@ namespace Numerograph.Systems
                 nameLine, birthLine, birthFoot, signature, signatureCalc, hasSign, footnote, parts);
         }
 
-        private static string LadWord(int a, int b) =>
+        private static string AccordWord(int a, int b) =>
             a == b ? "in full accord" : (Related(a, b) ? "in accord" : "not in accord");
 
         /// <summary>The title of a compound number: the book entry holds it after the dash.</summary>
