@@ -31,7 +31,7 @@ namespace Numerograph.Systems
         }
 
         private static readonly string[] Roman = { "", "I", "II", "III", "IV" };
-        private static readonly string[] Pores = { "", "youth", "midlife", "maturity", "old age" };
+        private static readonly string[] Stages = { "", "youth", "midlife", "maturity", "old age" };
 
         private static string ChallengeKey(int i)
         {
@@ -184,7 +184,7 @@ namespace Numerograph.Systems
                 int yEnd = d.Year + to[i];
                 rows.Add(new[]
                 {
-                    (i == cur ? "◂ " : "") + Roman[i] + " — " + Pores[i],
+                    (i == cur ? "◂ " : "") + Roman[i] + " — " + Stages[i],
                     i < 4 ? (from[i] + "–" + to[i]) : ("from " + from[i]),
                     i < 4 ? ((d.Year + from[i]) + "–" + yEnd) : ("from " + (d.Year + from[i])),
                     Num.Master(pin[i]),
@@ -286,11 +286,11 @@ namespace Numerograph.Systems
                     : "from " + (d.Year + from[i]);
                 r.Head("Period " + Roman[i] + ", " + period + ": pinnacle " + Num.Master(pin[i])
                     + ", challenge " + inter[i],
-                    Pores[i] + (i < 4 ? (", age " + from[i] + "–" + to[i]) : (", from age " + from[i]))
+                    Stages[i] + (i < 4 ? (", age " + from[i] + "–" + to[i]) : (", from age " + from[i]))
                     + (i == cur ? " · now" : ""));
                 Need(r, b.Entry("Pinnacle in Each", "Peak " + pin[i], Num.Ordinal[i] + " pinnacle"),
                     Num.Ordinal[i] + " pinnacle / peak " + pin[i], Tone.Gold,
-                    Num.Ordinal[i] + " pinnacle (" + Pores[i] + "): peak " + Num.Master(pin[i]));
+                    Num.Ordinal[i] + " pinnacle (" + Stages[i] + "): peak " + Num.Master(pin[i]));
                 Need(r, b.Entry("Challenges 0", ChallengeKey(i), "Challenge " + inter[i]),
                     "Challenge " + inter[i] + " / " + ChallengeKey(i), Tone.Rose,
                     ChallengeKey(i) + " " + inter[i]);
