@@ -67,7 +67,7 @@ namespace Numerograph.Systems
 
             // pinnacles: I = M+D, II = D+Y, III = I+II, IV = M+Y
             var pin = new int[5];
-            var inter = new int[5];
+            var ch = new int[5];
             var pinRaw = new int[5];
             pinRaw[1] = monthR + dayR;
             pinRaw[2] = dayR + yearR;
@@ -79,10 +79,10 @@ namespace Numerograph.Systems
             pin[4] = Num.Reduce(pinRaw[4]);
 
             // challenges: the same pairs as for the pinnacles, taken as differences
-            inter[1] = Math.Abs(monthS - dayS);
-            inter[2] = Math.Abs(dayS - yearS);
-            inter[3] = Math.Abs(inter[1] - inter[2]);
-            inter[4] = Math.Abs(monthS - yearS);
+            ch[1] = Math.Abs(monthS - dayS);
+            ch[2] = Math.Abs(dayS - yearS);
+            ch[3] = Math.Abs(ch[1] - ch[2]);
+            ch[4] = Math.Abs(monthS - yearS);
 
             // age boundaries of the periods
             var from = new int[5];
@@ -113,12 +113,12 @@ namespace Numerograph.Systems
 
             r.Tiles(
                 new Tile("Path", Num.Master(path), path != pathR ? "for timing " + pathR : ("first peak until " + to[1])),
-                new Tile("Pinnacle I", Num.Master(pin[1]), "challenge " + inter[1] + " · 0–" + to[1]),
-                new Tile("Pinnacle II", Num.Master(pin[2]), "challenge " + inter[2] + " · " + from[2] + "–" + to[2]),
-                new Tile("Pinnacle III", Num.Master(pin[3]), "main challenge " + inter[3] + " · " + from[3] + "–" + to[3]),
-                new Tile("Pinnacle IV", Num.Master(pin[4]), "challenge " + inter[4] + " · from " + from[4]),
+                new Tile("Pinnacle I", Num.Master(pin[1]), "challenge " + ch[1] + " · 0–" + to[1]),
+                new Tile("Pinnacle II", Num.Master(pin[2]), "challenge " + ch[2] + " · " + from[2] + "–" + to[2]),
+                new Tile("Pinnacle III", Num.Master(pin[3]), "main challenge " + ch[3] + " · " + from[3] + "–" + to[3]),
+                new Tile("Pinnacle IV", Num.Master(pin[4]), "challenge " + ch[4] + " · from " + from[4]),
                 new Tile("Now", "Period " + Roman[cur],
-                    "age " + age + ", pinnacle " + Num.Master(pin[cur]) + ", challenge " + inter[cur] + ", personal year " + py));
+                    "age " + age + ", pinnacle " + Num.Master(pin[cur]) + ", challenge " + ch[cur] + ", personal year " + py));
 
             // ---------- the calculation ----------
             var c = new StringBuilder();
@@ -144,10 +144,10 @@ namespace Numerograph.Systems
                 c.AppendLine(line);
             }
             c.AppendLine("Challenges:");
-            var chVals = new[] { new int[] { 0, 0 }, new[] { monthS, dayS }, new[] { dayS, yearS }, new[] { inter[1], inter[2] }, new[] { monthS, yearS } };
+            var chVals = new[] { new int[] { 0, 0 }, new[] { monthS, dayS }, new[] { dayS, yearS }, new[] { ch[1], ch[2] }, new[] { monthS, yearS } };
             for (int i = 1; i <= 4; i++)
             {
-                var line = "  " + i + " = |" + chVals[i][0] + " − " + chVals[i][1] + "| = " + inter[i];
+                var line = "  " + i + " = |" + chVals[i][0] + " − " + chVals[i][1] + "| = " + ch[i];
                 if (i == 3)
                 {
                     line = line.PadRight(22) + "(main)";
@@ -188,7 +188,7 @@ namespace Numerograph.Systems
                     i < 4 ? (from[i] + "–" + to[i]) : ("from " + from[i]),
                     i < 4 ? ((d.Year + from[i]) + "–" + yEnd) : ("from " + (d.Year + from[i])),
                     Num.Master(pin[i]),
-                    inter[i] + (i == 3 ? " (main)" : ""),
+                    ch[i] + (i == 3 ? " (main)" : ""),
                     i < 4 ? (yEnd + ": personal year " + PersonalCycles.PersonalYear(d, yEnd)
                         + ", " + (yEnd + 1) + ": " + PersonalCycles.PersonalYear(d, yEnd + 1)) : "—"
                 });
@@ -198,7 +198,7 @@ namespace Numerograph.Systems
 
             // ---------- schemes ----------
             var pinDraw = new[] { pin[1], pin[2], pin[3], pin[4] };
-            var chDraw = new[] { inter[1], inter[2], inter[3], inter[4] };
+            var chDraw = new[] { ch[1], ch[2], ch[3], ch[4] };
             var dateSub = d.Day + " " + Months[d.Month - 1] + " " + d.Year
                 + ": month " + Num.Trace(d.Month, Num.Masters)
                 + ", day " + Num.Trace(d.Day, Num.Masters)
@@ -243,9 +243,9 @@ namespace Numerograph.Systems
                         + ": the theme deepens, and the second time the person goes through the same lesson already mature.");
                 }
             }
-            foreach (var v in inter.Skip(1).Distinct())
+            foreach (var v in ch.Skip(1).Distinct())
             {
-                int count = inter.Skip(1).Count(x => x == v);
+                int count = ch.Skip(1).Count(x => x == v);
                 if (count > 1)
                 {
                     r.Note("Challenge " + v + " repeats " + (count == 2 ? "twice" : count + " times")
@@ -254,9 +254,9 @@ namespace Numerograph.Systems
             }
             for (int i = 1; i <= 4; i++)
             {
-                if (pin[i] == inter[i])
+                if (pin[i] == ch[i])
                 {
-                    r.Note("In period " + Roman[i] + " the pinnacle and the challenge coincide (" + inter[i]
+                    r.Note("In period " + Roman[i] + " the pinnacle and the challenge coincide (" + ch[i]
                         + "): the gift and the trial merge.");
                 }
             }
@@ -274,10 +274,10 @@ namespace Numerograph.Systems
             r.Head("Now: period " + Roman[cur],
                 "age " + age + " on " + t.ToString("dd.MM.yyyy") + ", personal year " + py);
             Need(r, b.Entry("Twelve Peaks", "Pinnacle " + pin[cur]), "Pinnacle " + pin[cur]);
-            Need(r, b.Entry("Nine Challenges", "Challenge " + inter[cur]), "Challenge " + inter[cur], Tone.Rose);
-            Need(r, b.Entry("Pinnacle and Challenge", "Challenge " + inter[cur], "Pinnacle " + pin[cur]),
-                "Pinnacle " + pin[cur] + " / challenge " + inter[cur], Tone.Emerald,
-                "Pinnacle " + Num.Master(pin[cur]) + " and challenge " + inter[cur]);
+            Need(r, b.Entry("Nine Challenges", "Challenge " + ch[cur]), "Challenge " + ch[cur], Tone.Rose);
+            Need(r, b.Entry("Pinnacle and Challenge", "Challenge " + ch[cur], "Pinnacle " + pin[cur]),
+                "Pinnacle " + pin[cur] + " / challenge " + ch[cur], Tone.Emerald,
+                "Pinnacle " + Num.Master(pin[cur]) + " and challenge " + ch[cur]);
 
             for (int i = 1; i <= 4; i++)
             {
@@ -285,18 +285,18 @@ namespace Numerograph.Systems
                     ? (d.Year + from[i]) + "–" + (d.Year + to[i])
                     : "from " + (d.Year + from[i]);
                 r.Head("Period " + Roman[i] + ", " + period + ": pinnacle " + Num.Master(pin[i])
-                    + ", challenge " + inter[i],
+                    + ", challenge " + ch[i],
                     Stages[i] + (i < 4 ? (", age " + from[i] + "–" + to[i]) : (", from age " + from[i]))
                     + (i == cur ? " · now" : ""));
                 Need(r, b.Entry("Pinnacle in Each", "Peak " + pin[i], Num.Ordinal[i] + " pinnacle"),
                     Num.Ordinal[i] + " pinnacle / peak " + pin[i], Tone.Gold,
                     Num.Ordinal[i] + " pinnacle (" + Stages[i] + "): peak " + Num.Master(pin[i]));
-                Need(r, b.Entry("Challenges 0", ChallengeKey(i), "Challenge " + inter[i]),
-                    "Challenge " + inter[i] + " / " + ChallengeKey(i), Tone.Rose,
-                    ChallengeKey(i) + " " + inter[i]);
-                Need(r, b.Entry("Pinnacle and Challenge", "Challenge " + inter[i], "Pinnacle " + pin[i]),
-                    "Pinnacle " + pin[i] + " / challenge " + inter[i], Tone.Emerald,
-                    "Pair: pinnacle " + Num.Master(pin[i]) + " and challenge " + inter[i]);
+                Need(r, b.Entry("Challenges 0", ChallengeKey(i), "Challenge " + ch[i]),
+                    "Challenge " + ch[i] + " / " + ChallengeKey(i), Tone.Rose,
+                    ChallengeKey(i) + " " + ch[i]);
+                Need(r, b.Entry("Pinnacle and Challenge", "Challenge " + ch[i], "Pinnacle " + pin[i]),
+                    "Pinnacle " + pin[i] + " / challenge " + ch[i], Tone.Emerald,
+                    "Pair: pinnacle " + Num.Master(pin[i]) + " and challenge " + ch[i]);
             }
 
             r.Head("Numbers of the peaks and stones", "readings of the twelve peaks and the nine challenges");
@@ -307,9 +307,9 @@ namespace Numerograph.Systems
                     Need(r, b.Entry("Twelve Peaks", "Pinnacle " + v), "Pinnacle " + v);
                 }
             }
-            foreach (int v in inter.Skip(1).Distinct())
+            foreach (int v in ch.Skip(1).Distinct())
             {
-                if (v != inter[cur])
+                if (v != ch[cur])
                 {
                     Need(r, b.Entry("Nine Challenges", "Challenge " + v), "Challenge " + v, Tone.Rose);
                 }
