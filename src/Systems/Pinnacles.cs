@@ -316,14 +316,14 @@ namespace Numerograph.Systems
             }
 
             // ---------- Peaks and Personal Years ----------
-            var py59 = b.Section("Peaks and Personal Years");
-            if (py59 == null)
+            var peakYears = b.Section("Peaks and Personal Years");
+            if (peakYears == null)
             {
                 r.Note("ERROR: the section “Peaks and Personal Years” was not found in the treatise.");
             }
             else
             {
-                r.Card("Peaks and Personal Years", py59, Tone.Emerald);
+                r.Card("Peaks and Personal Years", peakYears, Tone.Emerald);
             }
 
             return r;
