@@ -35,7 +35,7 @@ namespace Numerograph.Systems
         private static readonly string[] DirName =
         { "生气", "天医", "延年", "伏位", "祸害", "五鬼", "六煞", "绝命" };
 
-        private static readonly string[] DirRu =
+        private static readonly string[] DirEn =
         { "south-east","east","south","north","west","north-east","north-west","south-west" };
 
         // For each kua: the direction of each of the eight stars, in the order of DirName.
