@@ -153,9 +153,9 @@ namespace Numerograph.Systems
             {
                 int inSquare = Arrows[i].Count(c => cnt[c] > 0);
                 bool full = inSquare == 3, empty = inSquare == 0;
-                string tense = full ? "full" : empty ? "empty" : "incomplete";
+                string state = full ? "full" : empty ? "empty" : "incomplete";
                 if (full || empty)
-                    read.Card(book.Entry("Eight Arrows", ArrowName[i] + " " + tense), Tone.Gold);
+                    read.Card(book.Entry("Eight Arrows", ArrowName[i] + " " + state), Tone.Gold);
             }
 
             read.Head("Kua and Directions");
