@@ -105,17 +105,17 @@ namespace Numerograph.Systems
             reading.Visual("Figure 1. Circle of Ten Digits", () => Schemes.CnDigitCircle(digits, combos));
             reading.Visual("Figure 2. Eighty-One Stroke Numbers", () => Schemes.Cn81(five));
             reading.Visual("Figure 4. Five Grids of the Name", () => Schemes.CnFiveGrids(famChars, family, givChars, given, tian, ren, di, wai, zong, hanTitle));
-            string f10 = Elem(tian) + Elem(ren) + Elem(di);
+            string bases = Elem(tian) + Elem(ren) + Elem(di);
             reading.Calc("Grids",
                 (p.Text(Han.Key) + "\n").TrimStart() +
                 "surname " + string.Join("+", family.Select(x => x.ToString())) + " = " + tian +
                 "\ngiven    " + string.Join("+", given.Select(x => x.ToString())) + " = " + di +
                 "\n天 " + tian + "  人 " + family.LastOrDefault() + "+" + (given.Length != 0 ? given[0] : 0) + " = " + ren +
-                "  地 " + di + "  总 " + zong + "  外 " + wai + "\n三才  " + f10);
+                "  地 " + di + "  总 " + zong + "  外 " + wai + "\n三才  " + bases);
             reading.Card(b.Entry("Eighty-One Stroke Numbers", Grid81(tian) + " ·"), Tone.Gold, "Heaven " + tian);
             reading.Card(b.Entry("Eighty-One Stroke Numbers", Grid81(ren) + " ·"), Tone.Emerald, "Person " + ren);
             reading.Card(b.Entry("Eighty-One Stroke Numbers", Grid81(di) + " ·"), Tone.Rose, "Earth " + di);
-            reading.Card(b.Entry("Three Bases", f10), Tone.Gold);
+            reading.Card(b.Entry("Three Bases", bases), Tone.Gold);
             if (digits.Length > 0)
             {
                 reading.Head("Number by homophony", digits);
