@@ -136,11 +136,11 @@ namespace Numerograph.Systems
                 throw new NeedInput("There is no Hebrew spelling and nothing to build it from. Fill in the field \u201C" + Field.Name.Label + "\u201D or \u201C" + Hebrew.Label + "\u201D.");
             int standard = Sum(he), root = Small(standard);
             int ordinal = 0, reduced = 0, milui = 0, atbash = 0;
-            var mulu = new StringBuilder();
+            var trace = new StringBuilder();
             var atb = new StringBuilder();
             foreach (var l in he)
             {
-                if (l == ' ' || l == '·' || l == '-') { mulu.AppendLine(); continue; }
+                if (l == ' ' || l == '·' || l == '-') { trace.AppendLine(); continue; }
                 int v = Val(l);
                 if (v == 0) continue;
                 ordinal += Ordinal(l);
@@ -150,7 +150,7 @@ namespace Numerograph.Systems
                 var at = Atbash(l);
                 atbash += Val(at);
                 atb.Append(at);
-                mulu.Append(l).Append("  ").Append(v).AppendLine();
+                trace.Append(l).Append("  ").Append(v).AppendLine();
             }
 
             char first = '\0';
@@ -179,7 +179,7 @@ namespace Numerograph.Systems
             r.Visual("Figure 2. The three kinds of letters", () => Schemes.GemThreeKinds(letters));
             r.Visual("Figure 3. Atbash, albam, avgad", () => Schemes.GemCiphers(letters));
             r.Visual("Figure 4. The name in Hebrew letters", () => Schemes.GemNameFigure(shown, he, extra));
-            r.Calc("Letters", he + "\n\n" + mulu +
+            r.Calc("Letters", he + "\n\n" + trace +
                 "\nstandard " + standard + " → root " + root +
                 "\nsiduri " + ordinal + "\nkatan " + reduced + "\nmilui " + milui +
                 "\natbash " + atb + " = " + atbash);
