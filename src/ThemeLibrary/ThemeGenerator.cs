@@ -246,10 +246,10 @@ namespace ThemeLibrary
             TextureKind[] paper = { TextureKind.Parchment, TextureKind.Parchment, TextureKind.Papyrus,
                                     TextureKind.Washi, TextureKind.Marble };
             TextureKind chosen = paper[rnd.Next(paper.Length)];
-            bool svelte = chosen == TextureKind.Washi || chosen == TextureKind.Marble;
-            double sat = svelte ? J(rnd, 0.06, 0.16)
+            bool pale = chosen == TextureKind.Washi || chosen == TextureKind.Marble;
+            double sat = pale ? J(rnd, 0.06, 0.16)
                 : WarmPaper(h0) ? J(rnd, 0.35, 0.50) : J(rnd, 0.10, 0.20);
-            Color paperColor = svelte ? Hsl(h0, sat, J(rnd, 0.92, 0.94))
+            Color paperColor = pale ? Hsl(h0, sat, J(rnd, 0.92, 0.94))
                 : Hsl(h0, sat, J(rnd, 0.80, 0.86));
             Theme t = new Theme
             {
@@ -257,7 +257,7 @@ namespace ThemeLibrary
                 IsDark = false,
                 Texture = chosen,
                 Paper = paperColor,
-                Decor = svelte ? DecorKind.None : DecorKind.ArtNouveau,
+                Decor = pale ? DecorKind.None : DecorKind.ArtNouveau,
                 Background1 = ColorMath.Darken(paperColor, 0.06),
                 Background2 = ColorMath.Darken(paperColor, 0.06),
                 Background3 = ColorMath.Darken(paperColor, 0.06),
@@ -271,7 +271,7 @@ namespace ThemeLibrary
                 Surface = Hsl(h0, WarmPaper(h0) ? 0.8 : 0.3, 0.95),
                 Edge = Hsl(h0, 0.35, 0.54),
                 Field = ColorMath.Parse("#30FFFFFF"),
-                Popup = Hsl(h0, WarmPaper(h0) ? 0.5 : 0.15, svelte ? 0.97 : 0.89),
+                Popup = Hsl(h0, WarmPaper(h0) ? 0.5 : 0.15, pale ? 0.97 : 0.89),
                 Font = "Palatino Linotype, Georgia, Times New Roman",
                 HeadingFont = "Palatino Linotype, Georgia, Times New Roman",
                 BodyFont = "Palatino Linotype, Georgia, Times New Roman",
