@@ -102,7 +102,7 @@ namespace ThemeLibrary
             }
         }
 
-        static double J(Random rnd, double a, double b)
+        static double Between(Random rnd, double a, double b)
         {
             return a + rnd.NextDouble() * (b - a);
         }
@@ -149,18 +149,18 @@ namespace ThemeLibrary
         /// </summary>
         static Theme Glass(double h0, double hA, double hA2, Random rnd)
         {
-            double bgS = DarkSaturation(h0, J(rnd, 0.45, 0.70));
+            double bgS = DarkSaturation(h0, Between(rnd, 0.45, 0.70));
             Theme t = new Theme
             {
                 Family = ThemeFamily.Glass,
                 Decor = rnd.NextDouble() < 0.4 ? DecorKind.WindowFlower : DecorKind.Fleur,
-                Background1 = Hsl(h0, bgS, J(rnd, 0.05, 0.08)),
-                Background2 = Hsl(h0, bgS, J(rnd, 0.11, 0.16)),
-                Background3 = Hsl(hA2, DarkSaturation(hA2, 0.50), J(rnd, 0.06, 0.09)),
+                Background1 = Hsl(h0, bgS, Between(rnd, 0.05, 0.08)),
+                Background2 = Hsl(h0, bgS, Between(rnd, 0.11, 0.16)),
+                Background3 = Hsl(hA2, DarkSaturation(hA2, 0.50), Between(rnd, 0.06, 0.09)),
                 Text = Hsl(h0, 0.35, 0.94),
                 TextDim = Hsl(h0, 0.14, 0.72),
-                Accent = Hsl(hA, J(rnd, 0.70, 0.90), J(rnd, 0.66, 0.72)),
-                Accent2 = Hsl(hA2, J(rnd, 0.60, 0.85), J(rnd, 0.62, 0.70)),
+                Accent = Hsl(hA, Between(rnd, 0.70, 0.90), Between(rnd, 0.66, 0.72)),
+                Accent2 = Hsl(hA2, Between(rnd, 0.60, 0.85), Between(rnd, 0.62, 0.70)),
                 AccentStart = Hsl(hA2, 0.75, 0.32),
                 AccentEnd = Hsl(hA, 0.75, 0.42),
                 TextOnAccent = Colors.White,
@@ -174,9 +174,9 @@ namespace ThemeLibrary
                 Orb2 = Hsl(hA, 0.85, 0.50, 112),
                 Orb3 = Hsl(hA2, 0.80, 0.55, 96),
                 BodyFont = "Cambria, Segoe UI, Segoe UI Symbol",
-                WindowRadius = Math.Round(J(rnd, 18, 24)),
-                CardRadius = Math.Round(J(rnd, 14, 18)),
-                ControlRadius = Math.Round(J(rnd, 9, 12))
+                WindowRadius = Math.Round(Between(rnd, 18, 24)),
+                CardRadius = Math.Round(Between(rnd, 14, 18)),
+                ControlRadius = Math.Round(Between(rnd, 9, 12))
             };
             t.Glow = t.Accent2;
             t.Surface = rnd.NextDouble() < 0.30 ? Hsl(hA, 0.6, 0.9) : Colors.White;
@@ -201,7 +201,7 @@ namespace ThemeLibrary
                 Background1 = Hsl(h0, 0.17, 0.37),
                 Background2 = Hsl(h0, 0.17, 0.31),
                 Background3 = Hsl(h0, 0.17, 0.27),
-                Surface = Hsl(h0, J(rnd, 0.12, 0.22), J(rnd, 0.42, 0.47)),
+                Surface = Hsl(h0, Between(rnd, 0.12, 0.22), Between(rnd, 0.42, 0.47)),
                 Edge = Hsl(h0, 0.20, 0.64),
                 Text = Hsl(h0, 0.15, 0.90),
                 TextDim = Hsl(h0, 0.18, 0.70),
@@ -247,10 +247,10 @@ namespace ThemeLibrary
                                     TextureKind.Washi, TextureKind.Marble };
             TextureKind chosen = paper[rnd.Next(paper.Length)];
             bool pale = chosen == TextureKind.Washi || chosen == TextureKind.Marble;
-            double sat = pale ? J(rnd, 0.06, 0.16)
-                : WarmPaper(h0) ? J(rnd, 0.35, 0.50) : J(rnd, 0.10, 0.20);
-            Color paperColor = pale ? Hsl(h0, sat, J(rnd, 0.92, 0.94))
-                : Hsl(h0, sat, J(rnd, 0.80, 0.86));
+            double sat = pale ? Between(rnd, 0.06, 0.16)
+                : WarmPaper(h0) ? Between(rnd, 0.35, 0.50) : Between(rnd, 0.10, 0.20);
+            Color paperColor = pale ? Hsl(h0, sat, Between(rnd, 0.92, 0.94))
+                : Hsl(h0, sat, Between(rnd, 0.80, 0.86));
             Theme t = new Theme
             {
                 Family = ThemeFamily.Parchment,
@@ -263,8 +263,8 @@ namespace ThemeLibrary
                 Background3 = ColorMath.Darken(paperColor, 0.06),
                 Text = Hsl(h0, 0.45, 0.12),
                 TextDim = Hsl(h0, 0.35, 0.30),
-                Accent = Hsl(hA, J(rnd, 0.55, 0.75), J(rnd, 0.28, 0.35)),
-                Accent2 = Hsl(hA2, J(rnd, 0.40, 0.60), J(rnd, 0.36, 0.42)),
+                Accent = Hsl(hA, Between(rnd, 0.55, 0.75), Between(rnd, 0.28, 0.35)),
+                Accent2 = Hsl(hA2, Between(rnd, 0.40, 0.60), Between(rnd, 0.36, 0.42)),
                 Success = Hsl(110, 0.35, 0.33),
                 Warning = Hsl(40, 0.65, 0.42),
                 Danger = Hsl(12, 0.65, 0.38),
@@ -359,7 +359,7 @@ namespace ThemeLibrary
         static Theme Terminal(double h0, double hA, double hA2, Random rnd)
         {
             bool amber = rnd.NextDouble() < 0.5;
-            Color green = Hsl(hA, 1, J(rnd, 0.55, 0.62));
+            Color green = Hsl(hA, 1, Between(rnd, 0.55, 0.62));
             var t = new Theme
             {
                 Family = ThemeFamily.Terminal,
