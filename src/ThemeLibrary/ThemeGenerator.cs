@@ -495,14 +495,13 @@ namespace ThemeLibrary
                 return;
             }
             Color mid = ColorMath.Mix(t.AccentStart, t.AccentEnd, 0.5);
-            Color dark2 = ColorMath.WithLightness(ColorMath.Darken(mid, 0.9), 0.08);
-            Color light2 = Colors.White;
-            bool first = ThemeContrast.Ratio(light2, mid) >= ThemeContrast.Ratio(dark2, mid);
-            t.TextOnAccent = first ? light2 : dark2;
+            Color darkText = ColorMath.WithLightness(ColorMath.Darken(mid, 0.9), 0.08);
+            bool whiteText = ThemeContrast.Ratio(Colors.White, mid) >= ThemeContrast.Ratio(darkText, mid);
+            t.TextOnAccent = whiteText ? Colors.White : darkText;
             if (ThemeContrast.Ratio(t.TextOnAccent, mid) >= 3.0) return;
 
-            t.AccentStart = Push(t.AccentStart, !first);
-            t.AccentEnd = Push(t.AccentEnd, !first);
+            t.AccentStart = Push(t.AccentStart, !whiteText);
+            t.AccentEnd = Push(t.AccentEnd, !whiteText);
         }
 
         static Color Push(Color c, bool lighter)
