@@ -290,7 +290,7 @@ namespace ThemeLibrary
 
         public static readonly Theme Steel = new Theme
         {
-            Id = "Steel", Name = "Сталь и ЖК", Group = "Приборы", Family = ThemeFamily.Steel,
+            Id = "Steel", Name = "Сталь и ЖК", Group = GroupSteel, Family = ThemeFamily.Steel,
             Decor = DecorKind.None,
             Background1 = C("#4E5570"), Background2 = C("#3E4460"), Background3 = C("#363B52"),
             Text = C("#DDE0EA"), TextDim = C("#9CA2BA"), TextOnAccent = C("#231200"),
@@ -322,7 +322,7 @@ namespace ThemeLibrary
         // Пергамент и гранат — светлая тема.
         public static readonly Theme Parchment = new Theme
         {
-            Id = "Parchment", Name = "Пергамент — гранат", Group = "Пергамент", Family = ThemeFamily.Parchment,
+            Id = "Parchment", Name = "Пергамент — гранат", Group = GroupParchment, Family = ThemeFamily.Parchment,
             Texture = TextureKind.Parchment, Decor = DecorKind.Vignette, Frame = FrameKind.TripleLine,
             IsDark = false,
             Background1 = C("#DCC48F"), Background2 = C("#DCC48F"), Background3 = C("#DCC48F"),
@@ -356,7 +356,7 @@ namespace ThemeLibrary
         // Лазурит, бирюза и золото.
         public static readonly Theme Lapis = new Theme
         {
-            Id = "Lapis", Name = "Лазурит и бирюза", Group = "Камень", Family = ThemeFamily.Stone,
+            Id = "Lapis", Name = "Лазурит и бирюза", Group = GroupStone, Family = ThemeFamily.Stone,
             Texture = TextureKind.Lapis, Decor = DecorKind.Vignette, Frame = FrameKind.TripleLine,
             Background1 = C("#0E1E5C"), Background2 = C("#15297A"), Background3 = C("#0A1648"),
             Paper = C("#1F3C9C"),
@@ -417,7 +417,7 @@ namespace ThemeLibrary
         // Изумрудная скрижаль.
         public static readonly Theme EmeraldTablet = new Theme
         {
-            Id = "EmeraldTablet", Name = "Изумрудная скрижаль", Group = "Самоцветы", Family = ThemeFamily.Stone,
+            Id = "EmeraldTablet", Name = "Изумрудная скрижаль", Group = GroupGems, Family = ThemeFamily.Stone,
             Texture = TextureKind.Obsidian, Decor = DecorKind.Vignette, Frame = FrameKind.DoubleGold,
             Background1 = C("#04170F"), Background2 = C("#0A2A1C"), Background3 = C("#03110B"),
             Paper = C("#0E3324"),
@@ -446,7 +446,7 @@ namespace ThemeLibrary
         // Древние миры на основе пергамента: папирус, средневековая рукопись, японская тушь, мрамор.
         public static readonly Theme Egypt = Parchment.With(t =>
         {
-            t.Id = "Egypt"; t.Name = "Египет"; t.Group = "Древние миры";
+            t.Id = "Egypt"; t.Name = "Египет"; t.Group = GroupAncient;
             t.Texture = TextureKind.Papyrus; t.Frame = FrameKind.Egyptian; t.Paper = C("#DCC48E");
             t.Background1 = t.Background3 = C("#D2B77E"); t.Background2 = C("#D2B77E");
             t.Text = C("#2A1C0C"); t.TextDim = C("#5E4526");
@@ -457,7 +457,7 @@ namespace ThemeLibrary
 
         public static readonly Theme Manuscript = Parchment.With(t =>
         {
-            t.Id = "Manuscript"; t.Name = "Средневековая рукопись"; t.Group = "Древние миры";
+            t.Id = "Manuscript"; t.Name = "Средневековая рукопись"; t.Group = GroupAncient;
             t.Frame = FrameKind.DoubleGold; t.Paper = C("#EFE2C2");
             t.Background1 = t.Background3 = C("#E4D3AC"); t.Background2 = C("#E4D3AC");
             t.Text = C("#241709"); t.TextDim = C("#5A4428");
@@ -467,7 +467,7 @@ namespace ThemeLibrary
 
         public static readonly Theme JapaneseInk = Parchment.With(t =>
         {
-            t.Id = "JapaneseInk"; t.Name = "Японская тушь"; t.Group = "Древние миры";
+            t.Id = "JapaneseInk"; t.Name = "Японская тушь"; t.Group = GroupAncient;
             t.Texture = TextureKind.Washi; t.Decor = DecorKind.None; t.Frame = FrameKind.Seal;
             t.Paper = C("#F3EEE3"); t.Background1 = t.Background3 = C("#EDE6D8"); t.Background2 = C("#EDE6D8");
             t.Text = C("#1C1B19"); t.TextDim = C("#5E5A52");
@@ -481,7 +481,7 @@ namespace ThemeLibrary
 
         public static readonly Theme Marble = Parchment.With(t =>
         {
-            t.Id = "Marble"; t.Name = "Белый мрамор"; t.Group = "Древние миры";
+            t.Id = "Marble"; t.Name = "Белый мрамор"; t.Group = GroupAncient;
             t.Texture = TextureKind.Marble; t.Decor = DecorKind.None; t.Frame = FrameKind.DoubleGold;
             t.Paper = C("#F4F2EE");
             t.Background1 = t.Background3 = C("#ECE9E3"); t.Background2 = C("#ECE9E3");
@@ -497,7 +497,7 @@ namespace ThemeLibrary
         // Магия и наука — алхимическая лаборатория, астролябия и карта Таро в стиле ар-нуво.
         public static readonly Theme Alchemy = new Theme
         {
-            Id = "Alchemy", Name = "Алхимическая лаборатория", Group = "Магия и наука", Family = ThemeFamily.Stone,
+            Id = "Alchemy", Name = "Алхимическая лаборатория", Group = GroupMagic, Family = ThemeFamily.Stone,
             Texture = TextureKind.Brass, Decor = DecorKind.Vignette, Frame = FrameKind.Riveted,
             Background1 = C("#2A1D0C"), Background2 = C("#3A2912"), Background3 = C("#1E1408"),
             Paper = C("#7A5C2C"),
@@ -527,7 +527,7 @@ namespace ThemeLibrary
 
         public static readonly Theme TarotNouveau = new Theme
         {
-            Id = "TarotNouveau", Name = "Таро ар-нуво", Group = "Магия и наука", Family = ThemeFamily.Stone,
+            Id = "TarotNouveau", Name = "Таро ар-нуво", Group = GroupMagic, Family = ThemeFamily.Stone,
             Texture = TextureKind.Obsidian, Decor = DecorKind.Vignette, Frame = FrameKind.ArtNouveau,
             Background1 = C("#0E0B08"), Background2 = C("#16110B"), Background3 = C("#090705"),
             Paper = C("#15110C"),
@@ -547,7 +547,7 @@ namespace ThemeLibrary
         // Экраны — терминалы и неон.
         public static readonly Theme TerminalAmber = new Theme
         {
-            Id = "TerminalAmber", Name = "Терминал — янтарь", Group = "Экраны", Family = ThemeFamily.Terminal,
+            Id = "TerminalAmber", Name = "Терминал — янтарь", Group = GroupScreens, Family = ThemeFamily.Terminal,
             Decor = DecorKind.Vignette | DecorKind.Scanlines, Animated = false,
             Background1 = C("#0A0700"), Background2 = C("#120C02"), Background3 = C("#060400"),
             Text = C("#FFB000"), TextDim = C("#B27B00"), TextOnAccent = C("#1A1000"),
@@ -575,7 +575,7 @@ namespace ThemeLibrary
 
         public static readonly Theme Neon = new Theme
         {
-            Id = "Neon", Name = "Неон", Group = "Экраны", Family = ThemeFamily.Terminal,
+            Id = "Neon", Name = "Неон", Group = GroupScreens, Family = ThemeFamily.Terminal,
             Decor = DecorKind.Stars | DecorKind.Grid,
             Background1 = C("#07020F"), Background2 = C("#0D0420"), Background3 = C("#050110"),
             Text = C("#F4E8FF"), TextDim = C("#A596C2"), TextOnAccent = C("#16001C"),
