@@ -189,7 +189,7 @@ namespace ThemeLibrary
                 {
                     double a0 = AngleOf(Math.Min(z.From, z.To)), a1 = AngleOf(Math.Max(z.From, z.To));
                     Color zc = ThemePaint.ColorOf(ZoneBrush(z));
-                    Brush band = ThemePaint.Solid(ColorMath.WithAlpha(zc, (byte)(zc.A * ((int)z.Level == 0 && z.Brush == null ? 0.55 : 0.9))));
+                    Brush band = ThemePaint.Solid(ColorMath.WithAlpha(zc, (byte)(zc.A * (z.Level == GaugeZoneLevel.Success && z.Brush == null ? 0.55 : 0.9))));
                     dc.DrawGeometry(band, null, ThemePaint.Band(c, trackR, trackR + R * 0.055, a0, a1));
                 }
             }
