@@ -18,8 +18,8 @@ namespace ThemeLibrary
         static readonly DependencyProperty ProgressProperty = DependencyProperty.Register(
             nameof(Progress), typeof(double), typeof(ChartBase),
             new FrameworkPropertyMetadata(1.0, FrameworkPropertyMetadataOptions.AffectsRender));
-        static readonly DependencyProperty FsProperty = DependencyProperty.Register(
-            nameof(Fs), typeof(double), typeof(ChartBase),
+        static readonly DependencyProperty LabelFontSizeProperty = DependencyProperty.Register(
+            nameof(LabelFontSize), typeof(double), typeof(ChartBase),
             new FrameworkPropertyMetadata(11.0, FrameworkPropertyMetadataOptions.AffectsRender));
 
         readonly DataWatch watch;
@@ -27,7 +27,7 @@ namespace ThemeLibrary
         internal ChartBase()
         {
             ThemePaint.Bind(this);
-            SetResourceReference(FsProperty, "Theme.FontSize.Small");
+            SetResourceReference(LabelFontSizeProperty, "Theme.FontSize.Small");
             watch = new DataWatch(Rewatch);
             Loaded += (s, e) =>
             {
@@ -46,7 +46,7 @@ namespace ThemeLibrary
         internal double Progress => (double)GetValue(ProgressProperty);
 
         /// <summary>The labels' font size: the theme's small size.</summary>
-        internal double Fs => (double)GetValue(FsProperty);
+        internal double LabelFontSize => (double)GetValue(LabelFontSizeProperty);
 
         /// <summary>The collections and items whose changes redraw the chart.</summary>
         internal abstract IEnumerable<object> DataSources();
@@ -66,10 +66,10 @@ namespace ThemeLibrary
         /// <summary>Moves a coordinate to the middle of a device pixel, so that 1-pixel lines stay sharp.</summary>
         internal static double Snap(double v) => Math.Floor(v) + 0.5;
 
-        /// <summary>A label in the theme's font; size 0 is <see cref="Fs"/>.</summary>
+        /// <summary>A label in the theme's font; size 0 is <see cref="LabelFontSize"/>.</summary>
         internal FormattedText Label(string text, Brush brush, double size, bool bold)
         {
-            return ThemePaint.Text(this, text, ThemePaint.Font(this), size > 0 ? size : Fs, brush,
+            return ThemePaint.Text(this, text, ThemePaint.Font(this), size > 0 ? size : LabelFontSize, brush,
                 bold ? FontWeights.SemiBold : FontWeights.Normal);
         }
 
@@ -78,7 +78,7 @@ namespace ThemeLibrary
         {
             var texts = items.Select(i => Label(i.Key ?? "", ThemePaint.Get(this, ThemePaint.TextProperty), 0, false)).ToList();
             if (texts.Count == 0) return 0;
-            double swatch = Math.Round(Fs * 0.8), gap = Fs, line = texts.Max(t => t.Height);
+            double swatch = Math.Round(LabelFontSize * 0.8), gap = LabelFontSize, line = texts.Max(t => t.Height);
             double y = area.Top;
             for (int first = 0; first < texts.Count; y += line + 2)
             {

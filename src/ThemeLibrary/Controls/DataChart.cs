@@ -47,7 +47,7 @@ namespace ThemeLibrary
             scale = default(AxisScale);
             double width = ActualWidth, height = ActualHeight;
             if (width < 40 || height < 40) return false;
-            double fs = Fs;
+            double fs = LabelFontSize;
             double top = 2;
             if (series.Count > 1)
             {
@@ -92,7 +92,7 @@ namespace ThemeLibrary
             double spacing = xs.Count > 1 ? Math.Abs(xs[1] - xs[0]) : plot.Width;
             double widest = texts.Max(t => t.Width) + 8;
             int every = Math.Max(1, (int)Math.Ceiling(widest / Math.Max(1, spacing)));
-            double y = plot.Bottom + Math.Ceiling(Fs * 0.45) + 2;
+            double y = plot.Bottom + Math.Ceiling(LabelFontSize * 0.45) + 2;
             for (int i = 0; i < count; i += every)
             {
                 var text = texts[i];
@@ -311,7 +311,7 @@ namespace ThemeLibrary
                     }
                     if (ShowValues && progress > 0.98)
                     {
-                        var label = Label(ThemePaint.Format(v, scale.Step / 10, ValueFormat), dim, Fs * 0.9, false);
+                        var label = Label(ThemePaint.Format(v, scale.Step / 10, ValueFormat), dim, LabelFontSize * 0.9, false);
                         if (label.Width <= band)
                         {
                             double labelY = up ? rect.Top - label.Height - 1 : rect.Bottom + 1;
