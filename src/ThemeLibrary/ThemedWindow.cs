@@ -188,14 +188,14 @@ namespace ThemeLibrary {
             // restore it on finishing
             object windowContent = Content;
             object windowLogo = Logo;
-            object windowTBC = TitleBarContent;
+            object windowTitleBarContent = TitleBarContent;
             object windowOverlay = OverlayContent;
             Content = null;
             Logo = null;
             TitleBarContent = null;
             OverlayContent = null;
             var frame = new WindowFrame {
-                Title = Title, Subtitle = Subtitle, Logo = windowLogo, TitleBarContent = windowTBC,
+                Title = Title, Subtitle = Subtitle, Logo = windowLogo, TitleBarContent = windowTitleBarContent,
                 OverlayContent = IsOverlayOpen ? windowOverlay : null, IsContentExtended = ExtendContentIntoTitleBar,
                 ShowMinimize = ResizeMode != ResizeMode.NoResize,
                 ShowMaximize = ResizeMode == ResizeMode.CanResize || ResizeMode == ResizeMode.CanResizeWithGrip,
@@ -225,7 +225,7 @@ namespace ThemeLibrary {
                 frame.OverlayContent = null;
                 Content = windowContent;
                 Logo = windowLogo;
-                TitleBarContent = windowTBC;
+                TitleBarContent = windowTitleBarContent;
                 OverlayContent = windowOverlay;
             }
         }
