@@ -22,7 +22,7 @@ namespace Numerograph.Controls
             string sumLine, string sumNote, string sumPlanet,
             string leftHead, string leftLine,
             string rightHead, string rightLine, bool rightGood,
-            string ladLine, string altLine)
+            string accordLine, string altLine)
         {
             int count = Math.Max(1, words.Count);
             var cx = new double[count];
@@ -92,7 +92,7 @@ namespace Numerograph.Controls
                 PynText(c, 630 + shift, 330, rightHead, 14, Ink, 'm');
                 PynText(c, 630 + shift, 354, rightLine, 13, rightGood ? Gold : Rose, 'm');
             }
-            PynText(c, width / 2, 408, ladLine, 13, Ink, 'm');
+            PynText(c, width / 2, 408, accordLine, 13, Ink, 'm');
             PynText(c, width / 2, 434, altLine, 12, Dim, 'm', true);
             return c;
         }
