@@ -21,11 +21,11 @@ namespace Numerograph.Controls
             public List<int> Sums = new List<int>();
         }
 
-        /// <summary>A row of the force matrix: how many letters give each digit 1-9, and how often the date has it.</summary>
-        public sealed class KrmForceRow
+        /// <summary>A row of the intensity matrix: how many letters give each digit 1-9, and how often the date has it.</summary>
+        public sealed class KrmIntensityRow
         {
             public string Label1, Label2;
-            public int[] Force, DateHas;
+            public int[] Intensity, DateHas;
         }
 
         /// <summary>Karmic Revelations: the name's letters on paper squares (vowels dark, consonants
@@ -75,10 +75,10 @@ namespace Numerograph.Controls
             return c;
         }
 
-        /// <summary>Karmic Revelations: the force matrix of the name — nine columns for the digits
+        /// <summary>Karmic Revelations: the intensity matrix of the name — nine columns for the digits
         /// 1-9, one row per entry; a dot per letter (red when five or more), a circle for a missing
         /// digit and a double circle when the date lacks it as well.</summary>
-        public static FrameworkElement KrmForce(string title, IList<KrmForceRow> rows)
+        public static FrameworkElement KrmIntensity(string title, IList<KrmIntensityRow> rows)
         {
             const double colW = 55, left = 200, rowH = 130;
             double h = 92 + rows.Count * rowH - 10 + 36 + 18 + 24;
@@ -97,7 +97,7 @@ namespace Numerograph.Controls
                     double x = left + colW * (d - 1);
                     double cx = x + colW / 2;
                     PynRect(c, x, top, colW, 120, d % 2 == 1 ? PynDeep : PynPaper, PynInkLine, 0.6);
-                    int n = row.Force[d];
+                    int n = row.Intensity[d];
                     if (n == 0)
                     {
                         bool twice = row.DateHas == null || row.DateHas[d] == 0;

@@ -77,12 +77,12 @@ namespace Numerograph.Systems
             }
 
             // Lessons: digits that are missing from the name; digits that are missing from the date as well.
-            int[] force = new int[10];        // name digits
+            int[] intensity = new int[10];        // name digits
             foreach (string w in Letters.Words(name))
                 foreach (char c in w)
                 {
                     int v = Letters.Pythagorean(c);
-                    if (v > 0) force[v]++;
+                    if (v > 0) intensity[v]++;
                 }
             int[] dateHas = new int[10];
             foreach (int x in d)
@@ -94,16 +94,16 @@ namespace Numerograph.Systems
             int top = 0;
             for (int i = 1; i <= 9; i++)
             {
-                if (force[i] == 0)
+                if (intensity[i] == 0)
                 {
                     lessons.Add(i);
                     if (dateHas[i] == 0) doubled.Add(i);
                 }
-                if (force[i] > top) top = force[i];
+                if (intensity[i] > top) top = intensity[i];
             }
             if (top > 0)
                 for (int i = 1; i <= 9; i++)
-                    if (force[i] == top) passion.Add(i);
+                    if (intensity[i] == top) passion.Add(i);
 
             int sub = Math.Max(3, 9 - lessons.Count);   // never below three
             Book book = Book;
@@ -131,7 +131,7 @@ namespace Numerograph.Systems
 
             string[] values = { pathValue, Num.Trace(all), Num.Trace(soul), Num.Trace(pers), Num.Trace(birthday) };
             var sections = new List<KrmNameSection> { Section("Pythagorean table", name) };
-            var forceRows = new List<KrmForceRow> { ForceRow(name, dateHas) };
+            var intensityRows = new List<KrmIntensityRow> { IntensityRow(name, dateHas) };
 
             read.Tiles(
                 new Tile("Life Path", Num.Master(path), debts[0].Count > 0 ? DebtName(debts[0][0]) : "no debt"),
@@ -149,7 +149,7 @@ namespace Numerograph.Systems
             read.Visual("Figure 3. The name letter by letter", () =>
                 Controls.Schemes.KrmLetters("The name letter by letter: " + string.Join(" ", Letters.Words(name).Select(Controls.Schemes.PynCap)), sections));
 
-            read.Visual("Figure 4. Intensity of digits in the name", () => Controls.Schemes.KrmForce("Intensity of digits in the name", forceRows));
+            read.Visual("Figure 4. Intensity of digits in the name", () => Controls.Schemes.KrmIntensity("Intensity of digits in the name", intensityRows));
 
             // the calculation
             var sb = new System.Text.StringBuilder();
@@ -160,7 +160,7 @@ namespace Numerograph.Systems
             sb.AppendLine("Soul Urge:    " + Num.Trace(soul));
             sb.AppendLine("Personality:  " + Num.Trace(pers));
             sb.AppendLine("Birthday:     " + birthday);
-            sb.AppendLine("Digits of the name: " + string.Join("  ", Enumerable.Range(1, 9).Select(i => i + "×" + force[i])));
+            sb.AppendLine("Digits of the name: " + string.Join("  ", Enumerable.Range(1, 9).Select(i => i + "×" + intensity[i])));
             sb.AppendLine("Missing from the name: " + (lessons.Count == 0 ? "—" : string.Join(", ", lessons)));
             sb.AppendLine("Missing from the date as well: " + (doubled.Count == 0 ? "—" : string.Join(", ", doubled)));
             if (hidden.Count > 0)
@@ -184,7 +184,7 @@ namespace Numerograph.Systems
                 read.Card(book.Entry("Karmic Lessons", doubled.Contains(n) ? "Double lesson" : "Lesson", "Digit " + n),
                     Tone.Gold);
             for (int i = 1; i <= 9; i++)
-                read.Card(book.Entry("Intensity of Digits:", LevelKey(force[i]), "Digit " + i), Tone.Gold);
+                read.Card(book.Entry("Intensity of Digits:", LevelKey(intensity[i]), "Digit " + i), Tone.Gold);
             foreach (int n in passion)
                 read.Card(book.Entry("Hidden Passion", "Hidden passion " + n, null), Tone.Emerald);
             read.Card(book.Entry("The Subconscious Self", "Subconscious self " + sub, null), Tone.Emerald);
@@ -236,7 +236,7 @@ namespace Numerograph.Systems
         }
 
         /// <summary>A row of digit intensity: the first word and the rest of the name.</summary>
-        private static KrmForceRow ForceRow(string text, int[] dateHas)
+        private static KrmIntensityRow IntensityRow(string text, int[] dateHas)
         {
             string[] words = Letters.Words(text);
             int[] f = new int[10];
@@ -246,11 +246,11 @@ namespace Numerograph.Systems
                     int v = Letters.Pythagorean(c);
                     if (v > 0) f[v]++;
                 }
-            return new KrmForceRow
+            return new KrmIntensityRow
             {
                 Label1 = words.Length > 0 ? Controls.Schemes.PynCap(words[0]) : "",
                 Label2 = string.Join(" ", words.Skip(1).Select(Controls.Schemes.PynCap)),
-                Force = f,
+                Intensity = f,
                 DateHas = dateHas
             };
         }
